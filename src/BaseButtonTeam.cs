@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class BaseButtonTeam : MonoBehaviour
+{
+    public abstract void Init();
+    public abstract void Click();
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+using System.Collections;
+
+namespace RENDATIA
+{
+    /// <summary>
+    /// Base for text elements that redraw in the current language at startup and whenever a
+    /// language is loaded or changed.
+    /// </summary>
+    public abstract class RENDATIA_BaseLocalizationItem : MonoBehaviour
+    {
+        #region UNITY METHODS
+        void Awake()
+        {
+            GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageChanged += new System.Action(OnLanguageChanged);
+            GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageLoaded += new System.Action(OnLanguageLoaded);
+
+            if(GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I == null)
+            {
+                StartCoroutine(DelayRepaint());
+            }
+            else if(!GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.isInit)
+            {
+                StartCoroutine(DelayRepaint());
+            }
+            else
+            {
+                RepaintText();
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Polls once per frame until the manager exists and reports isInit, then repaints once.
+        /// </summary>
+        public virtual IEnumerator DelayRepaint()
+        {
+            while(GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I == null)
+            {
+                yield return null;
+            }
+
+            while(!GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.isInit)
+            {
+                yield return null;
+            }
+
+            RepaintText();
+        }
+
+        #region ABSTRACT METHODS
+        public virtual void OnLanguageChanged()
+        {
+            RepaintText();
+        }
+
+        public virtual void OnLanguageLoaded()
+        {
+            RepaintText();
+        }
+
+        /// <summary>
+        /// Subclasses draw their text in the current language here.
+        /// </summary>
+        public abstract void RepaintText();
+
+        #endregion
+    }
+}
