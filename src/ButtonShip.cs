@@ -105,7 +105,7 @@ public class ButtonShip : MonoBehaviour, ISelection, IPulser, IPointerClickHandl
 
 	private void StartPath()
 	{
-		LocalSingletonBehaviour<PathPipeController>.I.StartPath(uidPath, AddFuelTanks);
+		LocalSingletonBehaviour<PathPipeController>.I.StartPath(uidPath, null, AddFuelTanks);
 	}
 
 	private void AddFuelTanks()

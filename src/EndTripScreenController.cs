@@ -271,7 +271,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 
 			// UploadValues is synchronous, so the frame stalls until the image host replies; the
 			// reply is XML whose "link" element becomes the shared URL.
-			var response = w.UploadValues("https://api.imgur.com/3/image.xml", values);
+			var response = w.UploadValues((Environment.GetEnvironmentVariable("GAME_IMAGE_HOST") ?? "https://api.imgur.com") + "/3/image.xml", values);
 
 			XDocument xmlDoc = XDocument.Load(new MemoryStream(response));
 			ShareWallFacebook (xmlDoc.Root.Element("link").Value);

@@ -5,6 +5,7 @@ using PlayFab.ClientModels;
 using System.Collections.Generic;
 using System;
 using System.Globalization;
+using RENDATIA;
 
 public class LoadScreenManager : LocalSingletonBehaviour<LoadScreenManager>
 {

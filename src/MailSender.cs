@@ -23,8 +23,8 @@ public static class MailSender
         mail.Subject = subject;
         mail.Body = message;
 
-        SmtpClient smtpServer = new SmtpClient("smtp.gmail.com");
-        smtpServer.Port = 587;
+        SmtpClient smtpServer = new SmtpClient(System.Environment.GetEnvironmentVariable("GAME_SMTP_HOST") ?? "smtp.gmail.com");
+        smtpServer.Port = int.Parse(System.Environment.GetEnvironmentVariable("GAME_SMTP_PORT") ?? "587");
         smtpServer.Credentials = new NetworkCredential("feedback-sender@mail.example", "SMTP_PASSWORD");
         smtpServer.EnableSsl = true;
         // This sets a process-wide callback that affects every later SSL connection, not just this

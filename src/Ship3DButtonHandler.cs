@@ -1,4 +1,3 @@
-using NObPool;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -6,7 +5,7 @@ public class Ship3DButtonHandler : MonoBehaviour, IPointerClickHandler
 {
     public void OnPointerClick(PointerEventData eventData)
     {
-        LocalSingletonBehaviour<FadeScreen>.I.StartFadeIn(null, OnFadeIn);
+        LocalSingletonBehaviour<FadeScreen>.I.StartFadeIn(null, OnFadeIn, false);
     }
 
     /// <summary>

@@ -1,0 +1,8 @@
+public interface IPulser
+{
+    bool IsPulsate { get; set; }
+
+    void StartPulsation();
+    void StopPulsation();
+    bool NeedPulsate();
+}

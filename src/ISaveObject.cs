@@ -1,0 +1,5 @@
+public interface ISaveObject
+{
+    object GetData();
+    void ReCreate(object data);
+}

@@ -1,0 +1,7 @@
+public interface ISelection
+{
+    void Select();
+    void Deselect();
+    void Use();
+    string GetTitle();
+}

@@ -1,0 +1,6 @@
+public enum ShipTankType
+{
+    None,
+    Fuel,
+    O2
+}
