@@ -16,7 +16,7 @@ namespace Host
     /// </summary>
     public static class Program
     {
-        public const float Step = 1f / 30f;
+        public const float Step = 1f / 60f;
 
         public static int Main(string[] args)
         {
@@ -131,8 +131,13 @@ namespace Host
                 if (go.GetComponent<InputField>() == null && go.transform.parent?.GetComponent<InputField>() != null) continue;
                 if (!string.IsNullOrEmpty(text)) lines.Add("  " + go.name + ": " + text.Replace("\n", " / ").Replace("\r", ""));
             }
+            var warnings = Engine.AllObjects.Where(g => g.activeInHierarchy && g.name.EndsWith("Warning")).Select(g => g.name).ToList();
+            if (warnings.Count > 0) lines.Add("warnings: " + string.Join(", ", warnings));
             if (SceneManager.GetActiveScene().buildIndex == 3)
-                lines.Add($"tanks: fuel {UserData.I.CountFuel:0.#} %, O2 {UserData.I.CountO2:0.#} %");
+            {
+                lines.Add("crew: " + string.Join("; ", Overseer.I.Humans.Select(f => f.name + (f.SpriteRenderer.enabled ? " [" + string.Join(", ", f.Humans.Select(h => h.Name)) + "]" : " (empty)") + (f.IsPulsate ? " *pulsing*" : ""))));
+                lines.Add($"tanks: fuel {UserData.I.CountFuel:0.#} %, O2 {UserData.I.CountO2:0.#} %; screen {(ShipScreenInit.I.ScreenIsUnlock ? "unlocked" : "locked")}");
+            }
             return string.Join("\n", lines);
         }
     }

@@ -62,3 +62,18 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
     }
 }
+
+public static class Saved
+{
+    /// <summary>A player who has a dream and these figures filled (figure name, people).</summary>
+    public static void User(params (string figure, string[] names)[] figures)
+    {
+        PlayerPrefs.SetString("NameDream", "Fly to Mars");
+        PlayerPrefs.SetString("NameUser", "Yuri");
+        foreach (var (figure, names) in figures)
+            PlayerPrefs.SetString(figure, "{\"humans\":[" + string.Join(",", names.Select(n => "{\"name\":\"" + n + "\"}")) + "]}");
+    }
+
+    /// <summary>Every figure that must be filled is.</summary>
+    public static void FullCrew() => User(("Figure_Family", new[] { "Mom", "Dad" }), ("Figure_Mentor", new[] { "Sergei" }));
+}

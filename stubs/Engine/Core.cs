@@ -194,7 +194,11 @@ namespace UnityEngine
         /// <summary>Forgets every object and all engine state (a new process, as far as the game sees).</summary>
         public static void Reset()
         {
-            foreach (var g in Objects.ToList()) g.destroyed = true;
+            foreach (var g in Objects.ToList())
+            {
+                g.destroyed = true;
+                foreach (var c in g.components) c.destroyed = true;
+            }
             Objects.Clear();
             pendingAwake.Clear();
             mainThread.Clear();

@@ -1,0 +1,117 @@
+using RENDATIA;
+using UnityEngine;
+using Xunit;
+
+public class CrewTests : GameTest
+{
+    static RENDATIA_WindowManager Windows => RENDATIA_WindowManager.I;
+    static HumanFigure Figure(string name) => Get<HumanFigure>(name);
+
+    [Fact]
+    public void FigureIsSelectedCalledFilledSavedAndLoadedBack()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        Assert.True(ShipScreenInit.I.ScreenIsUnlock);
+
+        Do("click Figure_Friends");
+        Assert.True(SelectorController.I.AlreadySelect(Figure("Figure_Friends")));
+        Do("click Figure_Friends");
+        Assert.False(SelectorController.I.AlreadySelect(Figure("Figure_Friends")));
+
+        Do("click Figure_Friends");
+        Do("click SelectionTitle");
+        Assert.True(Windows.IsOpen("WindowAdd"));
+        Do("type AddRow0 Anna");
+        Do("click AddMore");
+        Do("type AddRow1 Boris");
+        Do("click AddDone");
+
+        Assert.False(Windows.IsOpen("WindowAdd"));
+        Assert.True(Figure("Figure_Friends").SpriteRenderer.enabled);
+        Assert.Contains("Boris", PlayerPrefs.GetString("Figure_Friends"));
+
+        StartAt(3);
+        Assert.Equal(new[] { "Anna", "Boris" }, Figure("Figure_Friends").Humans.Select(h => h.Name));
+    }
+
+    [Fact]
+    public void ListedFigureRowsGrowUpToTenAndHideWhenEmptied()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        UIManager.I.OpenWindowAdd(Figure("Figure_Family"));
+        Run(0.5f);
+        Do("click AddMore");
+        Assert.False(Obj("AddRow3").activeSelf);
+        Get<CustomInputField>("AddRow1").Text = "";
+        Assert.False(Obj("AddRow1").activeSelf);
+        Do("click AddDone");
+
+        UIManager.I.OpenWindowAdd(Figure("Figure_Friends"));
+        Run(0.5f);
+        for (int i = 0; i < 9; i++)
+        {
+            Do($"type AddRow{i} Friend{i}");
+            Do("click AddMore");
+        }
+        Assert.True(Obj("AddRow9").activeSelf);
+        Assert.False(Get<UnityEngine.UI.Button>("AddMore").interactable);
+    }
+
+    [Fact]
+    public void SkippableFigureClosedEmptyIsSkippedAndOnlyHandFilledFiguresOpenTheField()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        UIManager.I.OpenWindowAdd(Figure("Figure_Supporter"));
+        Run(0.5f);
+        Do("click AddDone");
+        Assert.True(Figure("Figure_Supporter").Skipped);
+        Assert.False(Windows.IsOpen("WindowAdd"));
+
+        foreach (var (figure, handFilled) in new[] { ("Figure_Money", false), ("Figure_Mentor", true) })
+        {
+            UIManager.I.OpenWindowAdd(Figure(figure));
+            Run(0.5f);
+            Do("type AddRow0 Someone");
+            Do("click AddRow0Pencil");
+            Assert.Equal(handFilled, Get<CustomInputField>("AddRow0").IsActive);
+            RENDATIA_WindowManager.I.CloseWindow(null, null, "WindowAdd", false);
+        }
+    }
+
+    [Fact]
+    public void TutorialLocksTheScreenAndWalksEmptyFiguresInOrder()
+    {
+        Saved.User();
+        StartAt(3);
+        Assert.False(ShipScreenInit.I.ScreenIsUnlock);
+        Assert.True(Figure("Figure_Family").IsPulsate);
+
+        Run(3.5f);
+        Assert.Equal(Figure("Figure_Family"), UIManager.I.WindowAdd.GetCurrentHumanFigure());
+        Do("type AddRow0 Mom");
+        Do("click AddMore");
+        Do("click AddDone");
+        Assert.True(Obj("AddRow1Warning").activeSelf);
+        Do("type AddRow1 Dad");
+        Do("click AddDone");
+        Run(3.5f);
+        Assert.Equal(Figure("Figure_Friends"), UIManager.I.WindowAdd.GetCurrentHumanFigure());
+        Do("click AddDone");
+        Run(3.5f);
+        Do("type AddRow0 Sergei");
+        Do("click AddDone");
+        Run(3.5f);
+        Do("click AddDone");
+        Run(3.5f);
+        Assert.True(Windows.IsOpen("WindowCommon1"));
+        Assert.False(ShipScreenInit.I.ScreenIsUnlock);
+        Do("click Common1Button");
+        Run(0.5f);
+
+        Assert.True(ShipScreenInit.I.ScreenIsUnlock);
+        Assert.True(Overseer.I.AllHumansFilled());
+    }
+}
