@@ -48,7 +48,7 @@ public class ButtonDreamfly : MonoBehaviour
         if (!string.IsNullOrEmpty((string)notification.data))
         {
             ShipScreenInit.I.TextDream.transform.parent.gameObject.SetActive(UserData.I.DisplayDreamIsOn);
-            IsOn = true;
+            IsOn = UserData.I.DisplayDreamIsOn;
         }
         else
         {

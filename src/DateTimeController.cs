@@ -55,9 +55,9 @@ public class DateTimeController : LocalSingletonBehaviour<DateTimeController> {
 			float secondsUserDefaults = (float)TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds - (float)TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.Ticks).TotalSeconds;
 			var minutsPassed = Convert.ToInt32(minutesNow - minutesUserDefaults);
 			var minutsPassedRefresh = Convert.ToInt32(minutesNow - minutesUserDefaultsRefresh);
-			// Compares calendar-day counts; any day change pings the crew and moves the refresh
-			// mark.
-			if (Mathf.Abs(Convert.ToInt32(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalDays - Convert.ToInt32(TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.TicksRefresh).TotalDays))) > 0)
+			// Compares calendar-day counts (whole days, turning at midnight); any day change pings
+			// the crew and moves the refresh mark.
+			if (Math.Floor(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalDays) != Math.Floor(TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.TicksRefresh).TotalDays))
 			{
 				StartCoroutine(PingWorker());
 				GlobalSingletonBehaviour<UserData>.I.TicksRefresh = DateTime.Now.Ticks;

@@ -136,6 +136,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 		}
 
 		WindowVkPost w = RENDATIA_WindowManager.I.GetWindow ("WindowVkPost").GetComponent<WindowVkPost> ();
+		w.OnPost -= OnPostResult;
 		w.OnPost += OnPostResult;
 		w.Init ();
 		RENDATIA_WindowManager.I.OpenWindow (null, null, "WindowVkPost", false, true, false);

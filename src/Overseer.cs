@@ -298,9 +298,9 @@ public class Overseer : LocalSingletonBehaviour<Overseer> {
 
                         if (humans[selector] == moneyHuman) {
                             if (RENDATIA_WindowManager.I.IsOpen("WindowCommon1") || RENDATIA_WindowManager.I.IsOpening("WindowCommon1")) {
-                                // The money figure's window is WindowCommon1, but this waits on
-                                // WindowCall.
-                                yield return WaitForCloseWindowCall();
+                                // The money figure's window is WindowCommon1.
+                                yield return WaitForOpenWindowCallMoney();
+                                yield return WaitForCloseWindowCallMoney();
                                 humans[selector].StopPulsation();
                                 beforeOpen = true;
                                 break;

@@ -66,7 +66,7 @@ public class WindowCall : MonoBehaviour
     public void Init(HumanFigure figure, bool resetID = true)
     {
         this.Figure = figure;
-        callText.text = figure.GetRandomCallResponce();
+        callText.text = GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.GetLocalizedString(figure.GetRandomCallResponce());
 
         if (resetID)
         {
@@ -130,8 +130,9 @@ public class WindowCall : MonoBehaviour
     {
         DeselectAll();
         
-        // With 12 people and 5 buttons, maxId is 7, so buttons show indices 7..11 at the far end.
-        int maxId = Figure.Humans.Count >= humanButtons.Length ? Figure.Humans.Count - humanButtons.Length : Figure.Humans.Count;
+        // With 12 people and 5 buttons, maxId is 7, so buttons show indices 7..11 at the far end;
+        // with fewer people than buttons the carousel does not move.
+        int maxId = Figure.Humans.Count >= humanButtons.Length ? Figure.Humans.Count - humanButtons.Length : 0;
 
         SelectedID += humanButton.ID - 2;
 

@@ -115,3 +115,78 @@ public class CrewTests : GameTest
         Assert.True(Overseer.I.AllHumansFilled());
     }
 }
+
+public class CallAndReminderTests : GameTest
+{
+    static HumanFigure Figure(string name) => Get<HumanFigure>(name);
+
+    [Fact]
+    public void CallWindowShowsPeopleMovesToTheLastAndEditsThroughWindowAdd()
+    {
+        Saved.User(("Figure_Family", new[] { "Ann", "Bob", "Cid", "Dan" }), ("Figure_Mentor", new[] { "Sergei" }));
+        StartAt(3);
+        Do("click Figure_Family");
+        Do("click SelectionTitle");
+        Assert.True(RENDATIA.RENDATIA_WindowManager.I.IsOpen("WindowCall"));
+        Assert.Contains(Get<TMPro.TextMeshProUGUI>("CallText").text, new[] { "We are always with you!", "Family is on board." });
+        Assert.False(Obj("HumanButton4").activeSelf);
+
+        Do("click HumanButton3");
+        Assert.Equal("Dan", Get<TMPro.TextMeshProUGUI>("CallHumanName").text);
+        Assert.Equal(3, UIManager.I.WindowCall.SelectedIndex);
+
+        Do("click CallEdit");
+        Assert.True(RENDATIA.RENDATIA_WindowManager.I.IsOpen("WindowAdd"));
+        Assert.Equal(Figure("Figure_Family"), UIManager.I.WindowAdd.GetCurrentHumanFigure());
+        Do("type AddRow0 Zoe");
+        Do("click AddDone");
+        Do("click Figure_Family");
+        Do("click Figure_Family");
+        Do("click SelectionTitle");
+        Assert.Equal("Z", Get<TMPro.TextMeshProUGUI>("HumanButton0Initial").text);
+    }
+
+    [Fact]
+    public void NewCalendarDayPingsTheCrewAndAnUnansweredPingIsAskedFirstNextTime()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        UserData.I.TicksRefresh = DateTime.Today.AddSeconds(1).Ticks;
+        Engine.Focus(true);
+        Run(0.5f);
+        Assert.DoesNotContain(Overseer.I.Humans, h => PlayerPrefs.HasKey(h.name + "_need_call"));
+
+        UserData.I.TicksRefresh = DateTime.Today.AddMinutes(-1).Ticks;
+        Engine.Focus(true);
+        Run(0.5f);
+        var pinged = Overseer.I.Humans.Single(h => PlayerPrefs.HasKey(h.name + "_need_call"));
+        Assert.True(pinged.IsPulsate && pinged.IsFilled());
+
+        Engine.Quit();
+        StartAt(3);
+        UserData.I.TicksRefresh = DateTime.Today.AddDays(-1).Ticks;
+        Engine.Focus(true);
+        Run(0.5f);
+        Assert.True(Figure(pinged.name).IsPulsate);
+        Do("click " + pinged.name);
+        Assert.False(PlayerPrefs.HasKey(pinged.name + "_need_call"));
+    }
+
+    [Fact]
+    public void TutorialWaitsForTheMoneyMessageTheFigureOpened()
+    {
+        Saved.User(("Figure_Family", new[] { "Mom" }), ("Figure_Friends", new[] { "Ann" }), ("Figure_Supporter", new[] { "Max" }));
+        StartAt(3);
+        Run(4f);
+        Do("type AddRow0 Sergei");
+        Do("click AddDone");
+        Run(0.5f);
+        Assert.True(Figure("Figure_Money").IsPulsate);
+        Do("click Figure_Money");
+        Run(1f);
+        Assert.True(RENDATIA.RENDATIA_WindowManager.I.IsOpen("WindowCommon1"));
+        Assert.False(ShipScreenInit.I.ScreenIsUnlock);
+        Do("click Common1Button");
+        Assert.True(ShipScreenInit.I.ScreenIsUnlock);
+    }
+}
