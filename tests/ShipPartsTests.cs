@@ -1,0 +1,85 @@
+using RENDATIA;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ShipPartsTests : GameTest
+{
+    static bool Open(string window) => RENDATIA_WindowManager.I.IsOpen(window);
+
+    [Fact]
+    public void SelectedPartShowsItsTitleAndUsingTheFuelTankOpensItsLocalizedMessage()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        Do("click Part_FuelTank");
+        Assert.Equal("Fuel tank", Get<Text>("SelectionTitleText").text);
+        Do("click SelectionTitle");
+        Assert.True(Open("WindowCommon1"));
+        Assert.Equal("Refuelling: the fuel runs through the pipes to the engines.", Get<Text>("Common1Text").text);
+    }
+
+    [Fact]
+    public void CaptainInfoShowsNamesKeepsANonEmptyEditAndOffersEndTripOnlyToAFullCrew()
+    {
+        Saved.User(("Figure_Family", new[] { "Mom" }));
+        StartAt(3);
+        ShipScreenInit.I.ScreenIsUnlock = true;
+        Overseer.I.StopAllCoroutines();
+        Do("click Part_Captain");
+        Assert.True(Open("WindowCaptainInfo"));
+        Assert.Equal("–Fly to Mars", Get<Text>("CaptainDream").text);
+        Assert.Equal("Yuri", Get<CustomInputField>("CaptainUserName").Text);
+        Assert.False(Obj("CaptainEndTrip").activeSelf);
+        Do("type CaptainUserName Gagarin");
+        Do("type CaptainUserName ");
+        Assert.Equal("Gagarin", UserData.I.NameUser);
+        Do("click CaptainClose");
+
+        Get<HumanFigure>("Figure_Mentor").Fill(new Human("Sergei"));
+        Do("click Part_Captain");
+        Assert.True(Obj("CaptainEndTrip").activeSelf);
+    }
+
+    [Fact]
+    public void TeamWindowSizesItsRowsAndItsButtonsActAfterItCloses()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        Do("click Part_Team");
+        Assert.True(Open("WindowTeam"));
+        Assert.Equal(945, Get<LayoutElement>("Team_Figure_Mentor").minWidth);
+        Assert.Equal(945, Get<LayoutElement>("TeamShape_Dream").minWidth);
+        Assert.True(Obj("Team_Figure_Mentor").activeSelf);
+
+        Do("click Team_Figure_Friends");
+        Assert.False(Open("WindowTeam"));
+        Assert.True(Open("WindowAdd"));
+        Assert.Equal(Get<HumanFigure>("Figure_Friends"), UIManager.I.WindowAdd.GetCurrentHumanFigure());
+        Do("click AddDone");
+
+        Do("click Part_Team");
+        Do("click Team_Dream");
+        Assert.True(Open("WindowCreateDream"));
+        Assert.Equal("Fly to Mars", Get<CustomInputField>("DreamName").Text);
+    }
+
+    [Fact]
+    public void PopUpFieldRefusesAnEmptyRequiredTextAndHandsTheTextOn()
+    {
+        Saved.FullCrew();
+        StartAt(3);
+        string result = null;
+        var popUp = UIManager.I.WindowPopUpInputField;
+        popUp.OnEditDone += text => result = text;
+        popUp.Init("Title", "Name", "OK", "", true);
+        RENDATIA_WindowManager.I.OpenWindow(null, null, "WindowPopUpInputField");
+        Do("click PopUpDone");
+        Assert.True(Obj("PopUpInputWarning").activeSelf);
+        Assert.Null(result);
+        Do("type PopUpInput Luna");
+        Do("click PopUpDone");
+        Assert.Equal("Luna", result);
+        Assert.False(Open("WindowPopUpInputField"));
+    }
+}
