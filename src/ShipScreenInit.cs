@@ -35,7 +35,10 @@ public class ShipScreenInit : LocalSingletonBehaviour<ShipScreenInit>
     private void Start()
     {
         ScreenIsUnlock = false;
-        GlobalSingletonBehaviour<UserData>.I.LoadAll();
+
+        // The saved names first; a session saved before a scene change wins over them.
+        GlobalSingletonBehaviour<UserData>.I.LoadHumans();
+        GlobalSingletonBehaviour<UserData>.I.LoadSession();
 
         textDream.text = GlobalSingletonBehaviour<UserData>.I.NameDream;
         textDream.transform.parent.gameObject.SetActive(!string.IsNullOrEmpty(GlobalSingletonBehaviour<UserData>.I.NameDream) && GlobalSingletonBehaviour<UserData>.I.DisplayDreamIsOn);
