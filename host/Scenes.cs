@@ -332,7 +332,7 @@ namespace Host
             Set(w, "callText", Tmp("CallText", go));
             Set(w, "buttonAdd", Button("CallAddMore", go, w.AddMore).gameObject);
             Set(w, "buttonEdit", Button("CallEdit", go, w.EditName).gameObject);
-            Set(w, "buttonPencil", Button("CallPencil", go, w.EditName).gameObject);
+            Set(w, "buttonPencil", Button("CallPencil", go, w.RenameSelected).gameObject);
             Button("CallClose", go, w.Hide);
             return w;
         }

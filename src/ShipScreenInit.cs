@@ -51,7 +51,7 @@ public class ShipScreenInit : LocalSingletonBehaviour<ShipScreenInit>
 
         if (string.IsNullOrEmpty(GlobalSingletonBehaviour<UserData>.I.NameDream) || GlobalSingletonBehaviour<TransitionManager>.I.NewDream)
         {
-            LocalSingletonBehaviour<UIManager>.I.WindowCreateDream.Init(true, !GlobalSingletonBehaviour<TransitionManager>.I.NewDream);
+            LocalSingletonBehaviour<UIManager>.I.WindowCreateDream.Init(true, true);
             LocalSingletonBehaviour<UIManager>.I.WindowCreateDream.OnCloseWindowCreateDream += OnDreamCreated;
             LocalSingletonBehaviour<RENDATIA_WindowManager>.I.OpenWindow(null, null, "WindowCreateDream", false, true, false);
         }

@@ -267,6 +267,20 @@ public class WindowCall : MonoBehaviour
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, OnCloseWindowAdd, "WindowCall");
     }
 
+    /// <summary>
+    /// The pencil: the selected person is renamed in the pop-up field over this window, and
+    /// OnEditName shows the new name on the button.
+    /// </summary>
+    public void RenameSelected()
+    {
+        WindowPopUpInputField popUp = LocalSingletonBehaviour<UIManager>.I.WindowPopUpInputField;
+        RENDATIA_LocalizationManager localization = GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I;
+        popUp.Init(localization.GetLocalizedString(Figure.NameGroup), localization.GetLocalizedString(Figure.Placeholder), localization.GetLocalizedString("btn_ok"), SelectedHuman.Name, true);
+        popUp.OnEditDone -= OnEditName;
+        popUp.OnEditDone += OnEditName;
+        LocalSingletonBehaviour<RENDATIA_WindowManager>.I.OpenWindow(null, null, "WindowPopUpInputField", true);
+    }
+
     #endregion
 
     #endregion

@@ -65,21 +65,23 @@ public class ShipPartsTests : GameTest
     }
 
     [Fact]
-    public void PopUpFieldRefusesAnEmptyRequiredTextAndHandsTheTextOn()
+    public void CallWindowPencilRenamesInThePopUpWhichRefusesAnEmptyName()
     {
-        Saved.FullCrew();
+        Saved.User(("Figure_Family", new[] { "Ann", "Bob" }), ("Figure_Mentor", new[] { "Sergei" }));
         StartAt(3);
-        string result = null;
-        var popUp = UIManager.I.WindowPopUpInputField;
-        popUp.OnEditDone += text => result = text;
-        popUp.Init("Title", "Name", "OK", "", true);
-        RENDATIA_WindowManager.I.OpenWindow(null, null, "WindowPopUpInputField");
+        Do("click Figure_Family");
+        Do("click SelectionTitle");
+        Do("click HumanButton1");
+        Do("click CallPencil");
+        Assert.True(Open("WindowPopUpInputField") && Open("WindowCall"));
+        Assert.Equal("Bob", Get<InputField>("PopUpInput").text);
+        Do("type PopUpInput ");
         Do("click PopUpDone");
         Assert.True(Obj("PopUpInputWarning").activeSelf);
-        Assert.Null(result);
-        Do("type PopUpInput Luna");
+        Do("type PopUpInput Zed");
         Do("click PopUpDone");
-        Assert.Equal("Luna", result);
         Assert.False(Open("WindowPopUpInputField"));
+        Assert.Equal("Zed", Get<TMPro.TextMeshProUGUI>("CallHumanName").text);
+        Assert.Equal("Z", Get<TMPro.TextMeshProUGUI>("HumanButton1Initial").text);
     }
 }
