@@ -18,9 +18,13 @@ namespace Host
     {
         public const float Step = 1f / 60f;
 
+        /// <summary>The started program keeps frames to the clock, so replies from the network arrive in time.</summary>
+        public static bool RealTime;
+
         public static int Main(string[] args)
         {
             var services = LoopbackServices.Services.Start();
+            RealTime = true;
             Start();
             Console.WriteLine(Screen());
             string line;
@@ -49,7 +53,11 @@ namespace Host
 
         public static void Run(float seconds)
         {
-            for (float t = 0; t < seconds - 1e-4f; t += Step) Engine.Frame(Step);
+            for (float t = 0; t < seconds - 1e-4f; t += Step)
+            {
+                Engine.Frame(Step);
+                if (RealTime) System.Threading.Thread.Sleep((int)(Step * 1000));
+            }
         }
 
         /// <summary>Runs one typed command; null means quit.</summary>
@@ -131,6 +139,9 @@ namespace Host
                 if (go.GetComponent<InputField>() == null && go.transform.parent?.GetComponent<InputField>() != null) continue;
                 if (!string.IsNullOrEmpty(text)) lines.Add("  " + go.name + ": " + text.Replace("\n", " / ").Replace("\r", ""));
             }
+            lines.Add("buttons: " + string.Join(", ", Engine.AllObjects.Where(g => g.activeInHierarchy && (g.GetComponent<Button>()?.interactable == true || g.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>() != null)).Select(g => g.name)));
+            var shown = Engine.AllObjects.Where(g => g.activeInHierarchy && g.name.EndsWith("Shadow")).Select(g => g.name).ToList();
+            if (shown.Count > 0) lines.Add("shown: " + string.Join(", ", shown));
             var warnings = Engine.AllObjects.Where(g => g.activeInHierarchy && g.name.EndsWith("Warning")).Select(g => g.name).ToList();
             if (warnings.Count > 0) lines.Add("warnings: " + string.Join(", ", warnings));
             if (SceneManager.GetActiveScene().buildIndex == 3)

@@ -136,6 +136,7 @@ namespace LoopbackServices
                     break;
                 case "/method/wall.post":
                     Posts.Enqueue(new WallPost { OwnerId = fields["owner_id"], Message = fields["message"], Attachment = fields["attachment"] });
+                    Console.WriteLine("[social network] wall post by " + fields["owner_id"] + " with photo " + fields["attachment"] + ": " + fields["message"].Replace("\n", " / ").Replace("\r", ""));
                     Json(response, new { response = new { post_id = Posts.Count } });
                     break;
                 case "/method/photos.createAlbum":
@@ -169,6 +170,7 @@ namespace LoopbackServices
                 var image = Convert.FromBase64String(fields["image"]);
                 var id = "i" + (Images.Count + 1);
                 Images[id] = image;
+                Console.WriteLine("[image host] stored " + id + ".png, " + image.Length + " bytes");
                 Reply(response, 200, "text/xml", $"<data success=\"1\" status=\"200\"><id>{id}</id><link>http://{Address}/{id}.png</link></data>");
                 return;
             }
@@ -227,6 +229,7 @@ namespace LoopbackServices
             public override Task<SmtpResponse> SaveAsync(ISessionContext context, IMessageTransaction transaction, ReadOnlySequence<byte> buffer, CancellationToken cancellationToken)
             {
                 owner.Messages.Enqueue(Encoding.UTF8.GetString(buffer.ToArray()));
+                Console.WriteLine("[mail server] message from " + transaction.From.User + "@" + transaction.From.Host + " received");
                 return Task.FromResult(SmtpResponse.Ok);
             }
         }
