@@ -189,6 +189,9 @@ public class HumanFigure : MonoBehaviour, IHumanFigure, ISelection, ISaveObject,
 
     public void Skip() {
         PlayerPrefs.SetString(string.Format("{0}_skipped", gameObject.name), "true");
+        if (OnSkippedHumanFigure != null) {
+            OnSkippedHumanFigure.Invoke();
+        }
     }
 
     /// <summary>

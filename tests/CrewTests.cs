@@ -64,10 +64,12 @@ public class CrewTests : GameTest
     {
         Saved.FullCrew();
         StartAt(3);
+        bool skipped = false;
+        Figure("Figure_Supporter").OnSkippedHumanFigure.AddListener(() => skipped = true);
         UIManager.I.OpenWindowAdd(Figure("Figure_Supporter"));
         Run(0.5f);
         Do("click AddDone");
-        Assert.True(Figure("Figure_Supporter").Skipped);
+        Assert.True(Figure("Figure_Supporter").Skipped && skipped);
         Assert.False(Windows.IsOpen("WindowAdd"));
 
         foreach (var (figure, handFilled) in new[] { ("Figure_Money", false), ("Figure_Mentor", true) })
