@@ -1,35 +1,8 @@
-using UnityEngine;
-
 /// <summary>
 /// One instance for the whole game: it survives scene loads, and a second copy destroys itself.
-/// I finds the live instance or, when there is none, makes one on a new GameObject.
 /// </summary>
-public class GlobalSingletonBehaviour<T> : MonoBehaviour where T : GlobalSingletonBehaviour<T>
+public class GlobalSingletonBehaviour<T> : SingletonBehaviour<T> where T : GlobalSingletonBehaviour<T>
 {
-    private static T instance;
-    private bool awake;
-
-    public static T I
-    {
-        get
-        {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<T>();
-                if (instance == null)
-                {
-                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-            }
-            return instance;
-        }
-    }
-
-    public static bool Inited
-    {
-        get { return instance != null && instance.awake; }
-    }
-
     protected virtual void Awake()
     {
         if (instance != null && instance != this && instance.awake)
