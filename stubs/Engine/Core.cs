@@ -409,7 +409,12 @@ namespace UnityEngine
                 if (!t.gameObject.activeInHierarchy) return false;
                 var handlers = t.gameObject.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>();
                 var button = t.gameObject.GetComponent<UnityEngine.UI.Button>();
-                if (button != null && button.interactable && button.enabled) { button.onClick.Invoke(); return true; }
+                if (button != null)
+                {
+                    if (!button.interactable || !button.enabled) return false;
+                    button.onClick.Invoke();
+                    return true;
+                }
                 if (handlers.Length > 0)
                 {
                     foreach (var h in handlers) h.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
