@@ -55,7 +55,7 @@ public class OnlineLoadingTests : GameTest
     }
 
     [Fact]
-    public void NewerVersionOpensTheUpdateWindowAndAServerErrorStillLetsThePlayerOn()
+    public void NewerVersionOpensTheUpdateWindowAndServerErrorsStillLetThePlayerOn()
     {
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Environment.SetEnvironmentVariable("GAME_TITLE_DATA", TitleData("1.1", "5"));
@@ -68,6 +68,12 @@ public class OnlineLoadingTests : GameTest
         Start();
         Run(0.5f);
         Assert.Equal(3, UserData.I.MaxCountNewDreams);
+        Assert.True(Get<UnityEngine.UI.Button>("ButtonDreamfly").interactable);
+
+        PlayerPrefs.SetString("PlayFabUsername", "unknownplayer");
+        Start();
+        Run(0.5f);
+        Assert.Equal(0, UserData.I.MaxCountNewDreams);
         Assert.True(Get<UnityEngine.UI.Button>("ButtonDreamfly").interactable);
     }
 }
