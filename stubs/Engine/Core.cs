@@ -213,12 +213,14 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
+        /// <summary>A message's method, private ones included; one that takes no argument also answers a message that carries one.</summary>
         internal static MethodInfo Find(Type type, string name, int args = -1)
         {
             if (methods.TryGetValue((type, name + args), out var m)) return m;
             for (var t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == name && (args < 0 ? x.GetParameters().Length <= 1 : x.GetParameters().Length == args));
+                    .Where(x => x.Name == name && x.GetParameters().Length <= Math.Max(args, 1))
+                    .OrderBy(x => x.GetParameters().Length == args ? 0 : 1).FirstOrDefault();
             return methods[(type, name + args)] = m;
         }
 
