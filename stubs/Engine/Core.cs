@@ -33,8 +33,6 @@ namespace UnityEngine
             else o.destroyed = true;
         }
 
-        public static void Destroy(Object o, float t) => Destroy(o);
-
         public static void DontDestroyOnLoad(Object o)
         {
             var go = o is Component c ? c.gameObject : o as GameObject;
@@ -54,8 +52,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++) array.SetValue(found[i], i);
             return (Object[])array;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
     }
 
     public class GameObject : Object
@@ -138,7 +134,6 @@ namespace UnityEngine
                 if (gameObject.activeInHierarchy && this is MonoBehaviour mb && mb.awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class Coroutine : YieldInstruction
@@ -169,9 +164,6 @@ namespace UnityEngine
         /// <summary>As in the engine, a name stops only routines started by name, and none are.</summary>
         public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; }
-        public void Invoke(string method, float time) => StartCoroutine(InvokeLater(method, time));
-        IEnumerator InvokeLater(string method, float time) { yield return new WaitForSeconds(time); Engine.Call(this, method); }
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>The engine's runtime: the host drives it one frame at a time.</summary>
@@ -179,14 +171,11 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        static readonly List<MonoBehaviour> endOfFrame = new List<MonoBehaviour>();
         internal static int loading;
         static readonly List<Component> pendingAwake = new List<Component>();
         static float fixedAccumulator;
 
         static readonly System.Collections.Concurrent.ConcurrentQueue<Action> mainThread = new System.Collections.Concurrent.ConcurrentQueue<Action>();
-
-        public static int FrameCount { get; private set; }
 
         /// <summary>Work finished elsewhere (a reply, a plug-in's answer) is handed back to the frame loop.</summary>
         public static void RunOnMainThread(Action action) => mainThread.Enqueue(action);
@@ -203,7 +192,6 @@ namespace UnityEngine
             pendingAwake.Clear();
             mainThread.Clear();
             loading = 0;
-            FrameCount = 0;
             fixedAccumulator = 0;
             Time.time = 0; Time.deltaTime = 0;
             Input.Reset();
@@ -327,7 +315,6 @@ namespace UnityEngine
                 try { action(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            FrameCount++;
             Time.deltaTime = dt;
             Time.time += dt;
             foreach (var m in Live().Where(m => m.enabled && !m.started).ToList())

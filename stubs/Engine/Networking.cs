@@ -33,7 +33,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public string text { get; internal set; } = "";
-        public byte[] data { get; internal set; } = new byte[0];
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -49,27 +48,21 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public bool isError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
-        public bool isDone { get; private set; }
 
         UnityWebRequest(string url, HttpContent content) { this.url = url; this.content = content; }
 
         public static UnityWebRequest Post(string url, WWWForm form) => new UnityWebRequest(url, form.Content());
 
         public UnityWebRequestAsyncOperation Send() => new UnityWebRequestAsyncOperation { task = Run() };
-        public UnityWebRequestAsyncOperation SendWebRequest() => Send();
 
         async Task Run()
         {
             try
             {
                 var response = await HostMapping.Client.PostAsync(HostMapping.Map(url), content);
-                responseCode = (long)response.StatusCode;
-                downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
-                downloadHandler.text = System.Text.Encoding.UTF8.GetString(downloadHandler.data);
+                downloadHandler.text = await response.Content.ReadAsStringAsync();
             }
             catch (Exception e) { isError = true; error = e.Message; }
-            isDone = true;
         }
 
         public void Dispose() { }
@@ -109,8 +102,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public bool isDone => task.IsCompleted;
         public override bool keepWaiting => !isDone;
-
-        public WWW(string url) : this(url, (byte[])null) { }
 
         public WWW(string url, byte[] postData)
         {

@@ -25,9 +25,6 @@ namespace UnityEngine
             for (int i = 0; i < pixels.Length; i++) pixels[i] = new Color32(205, 205, 205, 255);
         }
 
-        public Color32 GetPixel32(int x, int y) => pixels[y * width + x];
-        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
-
         /// <summary>Copies from RenderTexture.active into this texture.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -93,7 +90,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string property, Color c) => colors[property] = c;
         public Color GetColor(string property) => colors.TryGetValue(property, out var c) ? c : Color.white;
     }
@@ -119,7 +115,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-        public void SetTrigger(string name) { }
     }
 
     public class ParticleSystem : Component
@@ -141,7 +136,7 @@ namespace UnityEngine
             get
             {
                 Camera first = null;
-                foreach (var c in FindObjectsOfType<Camera>())
+                foreach (Camera c in FindObjectsOfType(typeof(Camera)))
                 {
                     if (c.tag == "MainCamera") return c;
                     first ??= c;
@@ -179,9 +174,7 @@ namespace UnityEngine
         float startedAt;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float time { get => playing ? startOffset + Time.time - startedAt : startOffset; set { startOffset = value; startedAt = Time.time; } }
         float startOffset;
         public bool isPlaying => playing && clip != null && (loop || time < clip.length);

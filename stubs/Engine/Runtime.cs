@@ -73,7 +73,6 @@ namespace UnityEngine.SceneManagement
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
 
     /// <summary>Read from the environment (see README), settable by the host and the tests.</summary>
     public static class Application
@@ -88,9 +87,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } =
             Environment.GetEnvironmentVariable("GAME_NETWORK") == "offline" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static void OpenURL(string url) => Debug.Log("Open URL: " + url);
-        public static void Quit() => Engine.Quit();
     }
 
     /// <summary>Kept in PlayerPrefs.json in the data folder, written on every change so it survives a restart.</summary>
@@ -153,9 +149,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => time;
     }
 
     public static class Debug
@@ -170,7 +163,6 @@ namespace UnityEngine
         }
         public static void Log(object m) => Write("[log] ", m);
         public static void LogWarning(object m) => Write("[warning] ", m);
-        public static void LogError(object m) => Write("[error] ", m);
         public static void LogException(Exception e) => Write("[exception] ", e);
     }
 

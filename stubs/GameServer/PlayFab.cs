@@ -17,7 +17,6 @@ namespace PlayFab
     {
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-        public string GenerateErrorReport() => Error + ": " + ErrorMessage;
     }
 
     public static class PlayFabSettings
@@ -85,7 +84,7 @@ namespace PlayFab
 
 namespace PlayFab.ClientModels
 {
-    public class RegisterPlayFabUserRequest { public string Username; public string Password; public string Email; public bool? RequireBothUsernameAndEmail; }
+    public class RegisterPlayFabUserRequest { public string Username; public string Password; public bool? RequireBothUsernameAndEmail; }
     public class RegisterPlayFabUserResult { public string PlayFabId; public string Username; }
     public class LoginWithPlayFabRequest { public string Username; public string Password; }
     public class LoginResult { public string PlayFabId; }

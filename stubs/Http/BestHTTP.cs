@@ -9,15 +9,13 @@ using UnityEngine.Networking;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+    public enum HTTPMethods { Get, Post }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
     public class HTTPResponse
     {
-        public int StatusCode { get; internal set; }
         public string DataAsText { get; internal set; }
-        public byte[] Data { get; internal set; }
     }
 
     public class HTTPRequest
@@ -48,8 +46,7 @@ namespace BestHTTP
                     var reply = method == HTTPMethods.Post
                         ? await client.PostAsync(target, new FormUrlEncodedContent(fields))
                         : await client.GetAsync(target);
-                    var data = await reply.Content.ReadAsByteArrayAsync();
-                    response = new HTTPResponse { StatusCode = (int)reply.StatusCode, Data = data, DataAsText = System.Text.Encoding.UTF8.GetString(data) };
+                    response = new HTTPResponse { DataAsText = await reply.Content.ReadAsStringAsync() };
                 }
                 catch (Exception e) { Debug.LogWarning("HTTPRequest failed: " + e.Message); }
                 Engine.RunOnMainThread(() => callback?.Invoke(this, response));

@@ -37,8 +37,7 @@ namespace WyrmTale
         public T[] ToArray<T>(string key)
         {
             if (!(node[key] is JsonArray array)) return new T[0];
-            if (typeof(T) == typeof(JSON)) return array.Select(n => (T)(object)new JSON(n as JsonObject)).ToArray();
-            return array.Select(n => n.Deserialize<T>()).ToArray();
+            return array.Select(n => (T)(object)new JSON(n as JsonObject)).ToArray();
         }
 
         public JSON ToJSON(string key) => new JSON(node[key] as JsonObject);
@@ -50,7 +49,5 @@ namespace WyrmTale
             if (v == null) return null;
             return v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : v.ToJsonString();
         }
-
-        public override string ToString() => serialized;
     }
 }

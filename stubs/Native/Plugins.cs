@@ -30,7 +30,6 @@ namespace SA.Common.Models
     public class Result
     {
         public bool IsSucceeded { get; protected set; }
-        public bool IsFailed => !IsSucceeded;
     }
 }
 
@@ -88,7 +87,6 @@ public class AndroidImagePickResult : SA.Common.Models.Result
 public class IOSImagePickResult : SA.Common.Models.Result
 {
     public Texture2D Image { get; }
-    public IOSImagePickResult(Texture2D image) { Image = image; IsSucceeded = image != null; }
 }
 
 public class AndroidCamera : SA.Common.Pattern.Singleton<AndroidCamera>
