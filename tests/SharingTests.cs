@@ -125,6 +125,7 @@ public class EndTripTests : GameTest
         Do("type VkPostMessage We fly!");
         Do("click VkPostSend");
         Assert.True(RunUntil(() => !social.Posts.IsEmpty && !Obj("SharingShadow").activeSelf), string.Join("\n", Log));
+        Assert.Equal(1, social.SignIns);
         var post = Assert.Single(social.Posts);
         Assert.EndsWith("We fly!", post.Message);
         Assert.Equal("456001", post.Attachment);

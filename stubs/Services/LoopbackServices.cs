@@ -98,6 +98,8 @@ namespace LoopbackServices
         public readonly ConcurrentBag<byte[]> UploadedPhotos = new ConcurrentBag<byte[]>();
         public readonly ConcurrentQueue<WallPost> Posts = new ConcurrentQueue<WallPost>();
         readonly List<string> savedPhotos = new List<string>();
+        int signIns;
+        public int SignIns => signIns;
         readonly List<string> albums = new List<string>();
 
         protected override void Handle(HttpListenerRequest request, HttpListenerResponse response)
@@ -107,6 +109,7 @@ namespace LoopbackServices
             string path = request.Url.AbsolutePath;
             if (path == "/authorize")
             {
+                Interlocked.Increment(ref signIns);
                 response.Redirect(fields["redirect_uri"] + "#access_token=" + Token + "&expires_in=86400&user_id=" + UserId);
                 response.Close();
                 return;
