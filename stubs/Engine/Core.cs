@@ -102,7 +102,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => transform.Descendants().SelectMany(t => t.gameObject.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
 
-        public void SendMessage(string method, object value = null) => Engine.SendMessage(this, method, value, true);
+        public void SendMessage(string method, object value = null) => Engine.SendMessage(this, method, value);
 
         /// <summary>Active objects only, as the engine does.</summary>
         public static GameObject Find(string name) => Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
@@ -160,7 +160,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { foreach (var co in coroutines.Where(c => c.root == routine)) co.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         /// <summary>As in the engine, a name stops only routines started by name, and none are.</summary>
         public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; }
@@ -224,7 +223,7 @@ namespace UnityEngine
             if (result is IEnumerator routine && c is MonoBehaviour mb && !mb.destroyed) mb.StartCoroutine(routine);
         }
 
-        internal static void SendMessage(GameObject go, string method, object value, bool required)
+        internal static void SendMessage(GameObject go, string method, object value)
         {
             foreach (var c in go.components.ToList())
             {
@@ -286,7 +285,6 @@ namespace UnityEngine
                 {
                     if (c.awoken && c.enabled && g.activeInHierarchy) Call(c, "OnDisable");
                     if (c.awoken) Call(c, "OnDestroy");
-                    c.destroyed = true;
                 }
                 foreach (var c in g.components) c.destroyed = true;
                 g.destroyed = true;
@@ -353,7 +351,6 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForSeconds s: return Time.time >= s.until - 1e-5f;
-                case Coroutine c: return c.done;
                 case CustomYieldInstruction y: return !y.keepWaiting;
                 case AsyncOperation a: return a.isDone;
                 default: return true;
@@ -388,7 +385,7 @@ namespace UnityEngine
 
         public static void Focus(bool focus) => Broadcast("OnApplicationFocus", focus);
         public static void Pause(bool pause) => Broadcast("OnApplicationPause", pause);
-        public static void Quit() { Broadcast("OnApplicationQuit"); PlayerPrefs.Save(); }
+        public static void Quit() => Broadcast("OnApplicationQuit");
 
         /// <summary>A tap: the first IPointerClickHandler up from the object gets the click.</summary>
         public static bool Click(GameObject go)

@@ -81,7 +81,7 @@ namespace UnityEngine
         public static string persistentDataPath
         {
             get { Directory.CreateDirectory(dataPath); return dataPath; }
-            set { dataPath = value; PlayerPrefs.Reload(); }
+            set { dataPath = value; }
         }
         public static string version { get; set; } = Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0";
         public static NetworkReachability internetReachability { get; set; } =
@@ -122,7 +122,11 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
-        public static void Save() => File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), JsonSerializer.Serialize(Values));
+        public static void Save()
+        {
+            var all = Values;
+            File.WriteAllText(file, JsonSerializer.Serialize(all));
+        }
     }
 
     public enum KeyCode { None, Escape, Return, Space, Insert, Delete, F, A, B, C, D, E }
