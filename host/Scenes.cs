@@ -110,6 +110,8 @@ namespace Host
             var blur = camera.gameObject.AddComponent<Blur>();
             blur.enabled = false;
             var canvas = Canvas();
+            // Made first, so that ShipScreenInit starts before the controllers that read what it loads.
+            var init = Obj("ShipScreenInit");
             Add<EffectsManager>(Obj("EffectsManager"), ("blur", blur));
             Add<FadeScreen>(Obj("FadeScreen"), ("fadeImage", Obj("Fade", canvas, false).AddComponent<Image>()));
             Add<ShipController>(Obj("ShipController"), ("fuel", 50f));
@@ -196,20 +198,20 @@ namespace Host
             Add<MainHumanFigure>(main, ("nameGroup", "lbl_main_figure"), ("whiteParticle", Particles("MainFigure_Pulse", main)), ("blueParticle", Particles("MainFigure_Selected", main)));
 
             var parts = Obj("ShipParts");
-            ButtonShip Part(string name, ShipTankType type, int uid, string title, string window, bool useSelection, UnityEngine.Events.UnityAction onUse)
+            ButtonShip Part(string name, ShipTankType type, int uid, string title, string window, UnityEngine.Events.UnityAction onUse)
             {
                 var go = Obj(name, parts);
-                return Add<ButtonShip>(go, ("uidPath", uid), ("type", type), ("titleButton", title), ("shortNameWindow", window), ("useSelection", useSelection),
+                return Add<ButtonShip>(go, ("uidPath", uid), ("type", type), ("titleButton", title), ("shortNameWindow", window),
                     ("titleWindow", "lbl_fuel_title"), ("messageWindow", "lbl_fuel_message"),
                     ("eventOnUse", onUse == null ? new UnityEngine.Events.UnityEvent() : Event(onUse)),
                     ("whiteParticles", Particles(name + "_Pulse", go)), ("blueParticles", Particles(name + "_Selected", go)));
             }
             var buttons = new[]
             {
-                Part("Part_FuelTank", ShipTankType.Fuel, 10, "lbl_fuel_tank", "WindowCommon1", true, null),
-                Part("Part_Captain", ShipTankType.None, 0, "lbl_captain", "WindowCaptainInfo", false, ui.WindowCaptainInfo.Init),
-                Part("Part_Team", ShipTankType.None, 0, "lbl_team", "WindowTeam", false, null),
-                Part("Part_Radio", ShipTankType.None, 0, "lbl_radio", "WindowCommunication", false, ui.WindowCommunication.Init),
+                Part("Part_FuelTank", ShipTankType.Fuel, 10, "lbl_fuel_tank", "WindowCommon1", null),
+                Part("Part_Captain", ShipTankType.None, 0, "lbl_captain", "WindowCaptainInfo", ui.WindowCaptainInfo.Init),
+                Part("Part_Team", ShipTankType.None, 0, "lbl_team", "WindowTeam", null),
+                Part("Part_Radio", ShipTankType.None, 0, "lbl_radio", "WindowCommunication", ui.WindowCommunication.Init),
             };
             var team = WindowTeam(canvas, figures);
             Set(buttons[2], "eventOnUse", Event(team.Init));
@@ -222,7 +224,7 @@ namespace Host
             selector = Add<SelectorController>(Obj("SelectorController"), ("titlePanel", panel), ("titleText", Text("SelectionTitleText", panel)));
 
             var dreamPanel = Obj("DreamPanel", canvas);
-            Add<ShipScreenInit>(Obj("ShipScreenInit"), ("saveObjects", figures), ("textDream", Text("DreamText", dreamPanel)));
+            Add<ShipScreenInit>(init, ("saveObjects", figures), ("textDream", Text("DreamText", dreamPanel)));
             var dreamButton = Obj("ButtonDreamfly", canvas);
             var dreamfly = Add<ButtonDreamfly>(dreamButton, ("spriteOn", Blank("dream_on")), ("spriteOff", Blank("dream_off")), ("image", dreamButton.AddComponent<Image>()));
             dreamButton.AddComponent<Button>().onClick.AddListener(dreamfly.Click);

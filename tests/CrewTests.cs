@@ -149,7 +149,7 @@ public class CallAndReminderTests : GameTest
     }
 
     [Fact]
-    public void NewCalendarDayPingsTheCrewAndAnUnansweredPingIsAskedFirstNextTime()
+    public void NewCalendarDayPingsTheCrewAndAnUnansweredPingIsAskedFirstNextTimeAndAPingedPartIsAnsweredByItsTap()
     {
         Saved.FullCrew();
         StartAt(3);
@@ -172,6 +172,13 @@ public class CallAndReminderTests : GameTest
         Assert.True(Figure(pinged.name).IsPulsate);
         Do("click " + pinged.name);
         Assert.False(PlayerPrefs.HasKey(pinged.name + "_need_call"));
+
+        PlayerPrefs.SetString("Part_Radio_need_call", "true");
+        Overseer.I.StartCoroutine(Overseer.I.PingLaw(1));
+        Assert.True(Get<ButtonShip>("Part_Radio").IsPulsate);
+        Do("click Part_Radio");
+        Assert.False(PlayerPrefs.HasKey("Part_Radio_need_call"));
+        Assert.False(Get<ButtonShip>("Part_Radio").IsPulsate);
     }
 
     [Fact]

@@ -38,6 +38,13 @@ public abstract class GameTest : IDisposable
     }
 
     protected string Do(string command) => Program.Command(command);
+    /// <summary>A ship part is used from its title: tapped first unless it is selected already.</summary>
+    protected void UsePart(string part)
+    {
+        if (!SelectorController.I.AlreadySelect(Get<ButtonShip>(part))) Do("click " + part);
+        Do("click SelectionTitle");
+    }
+
     protected static void Run(float seconds) => Program.Run(seconds);
     protected static GameObject Obj(string name) => Program.Find(name);
     protected static T Get<T>(string name) => Obj(name).GetComponent<T>();

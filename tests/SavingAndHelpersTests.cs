@@ -75,12 +75,12 @@ public class SavingAndHelpersTests : GameTest
     {
         Saved.FullCrew();
         StartAt(3);
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Do("click SettingsClose");
         var click = AudioManager.I.GetComponents<AudioSource>().Last(s => s.clip.name == "buttonclick");
         Assert.Equal(AudioManager.I.SoundsVolume * 1.5f, click.volume);
 
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Do("click CheckSound");
         Assert.Equal(0, AudioListener.volume);
         Do("click CheckSound");
@@ -93,7 +93,7 @@ public class SavingAndHelpersTests : GameTest
         Saved.FullCrew();
         StartAt(3);
         var blur = Camera.main.GetComponent<UnityStandardAssets.ImageEffects.Blur>();
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Assert.True(blur.enabled);
         Do("click SettingsFeedback");
         Assert.True(blur.enabled);

@@ -38,7 +38,7 @@ public class SceneFlowTests : GameTest
     {
         Saved.FullCrew();
         StartAt(3);
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Do("click SettingsColor");
         Assert.Equal(1, Scene);
         Assert.True(Obj("ColorToolbar").activeSelf);

@@ -12,7 +12,7 @@ public class SettingsAndMailTests : GameTest
     {
         Saved.FullCrew();
         StartAt(3);
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Assert.True(Open("WindowCommunication"));
         Do("focus off");
         Do("click CheckNotifications");
@@ -39,7 +39,7 @@ public class SettingsAndMailTests : GameTest
         Assert.True(Open("WindowFeedback"));
         Assert.Equal("Yuri", Get<Text>("FeedbackCaptain").text);
         Do("click FeedbackClose");
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Do("click SettingsShare");
         Assert.Equal(4, Scene);
     }
@@ -51,7 +51,7 @@ public class SettingsAndMailTests : GameTest
         Assert.NotNull(mail);
         Saved.FullCrew();
         StartAt(3);
-        Do("click Part_Radio");
+        UsePart("Part_Radio");
         Do("click SettingsFeedback");
         Do("type FeedbackEmail yuri@space.org");
         Do("click FeedbackSend");

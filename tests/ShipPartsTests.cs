@@ -26,7 +26,7 @@ public class ShipPartsTests : GameTest
         StartAt(3);
         ShipScreenInit.I.ScreenIsUnlock = true;
         Overseer.I.StopAllCoroutines();
-        Do("click Part_Captain");
+        UsePart("Part_Captain");
         Assert.True(Open("WindowCaptainInfo"));
         Assert.Equal("–Fly to Mars", Get<Text>("CaptainDream").text);
         Assert.Equal("Yuri", Get<CustomInputField>("CaptainUserName").Text);
@@ -37,7 +37,7 @@ public class ShipPartsTests : GameTest
         Do("click CaptainClose");
 
         Get<HumanFigure>("Figure_Mentor").Fill(new Human("Sergei"));
-        Do("click Part_Captain");
+        UsePart("Part_Captain");
         Assert.True(Obj("CaptainEndTrip").activeSelf);
     }
 
@@ -46,7 +46,7 @@ public class ShipPartsTests : GameTest
     {
         Saved.FullCrew();
         StartAt(3);
-        Do("click Part_Team");
+        UsePart("Part_Team");
         Assert.True(Open("WindowTeam"));
         Assert.Equal(945, Get<LayoutElement>("Team_Figure_Mentor").minWidth);
         Assert.Equal(945, Get<LayoutElement>("TeamShape_Dream").minWidth);
@@ -58,7 +58,7 @@ public class ShipPartsTests : GameTest
         Assert.Equal(Get<HumanFigure>("Figure_Friends"), UIManager.I.WindowAdd.GetCurrentHumanFigure());
         Do("click AddDone");
 
-        Do("click Part_Team");
+        UsePart("Part_Team");
         Do("click Team_Dream");
         Assert.True(Open("WindowCreateDream"));
         Assert.Equal("Fly to Mars", Get<CustomInputField>("DreamName").Text);

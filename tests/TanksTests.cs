@@ -7,22 +7,23 @@ public class TanksTests : GameTest
     static float O2 => UserData.I.CountO2;
 
     [Fact]
-    public void TimeAwayDrainsTheTanksByWholeHours()
+    public void TimeAwayDrainsTheTanksByWholeHoursFromAColdStart()
     {
         Saved.FullCrew();
         PlayerPrefs.SetFloat("CountFuel", 50);
         PlayerPrefs.SetFloat("CountO2", 40);
+        PlayerPrefs.SetString("Ticks", DateTime.Now.AddHours(-2).Ticks.ToString());
+        PlayerPrefs.SetString("TicksRefresh", DateTime.Now.AddDays(-1).Ticks.ToString());
         StartAt(3);
-        UserData.I.Ticks = DateTime.Now.AddMinutes(-50).Ticks;
-        Do("focus on");
-        Assert.Equal(50, Fuel);
-
-        UserData.I.Ticks = DateTime.Now.AddHours(-2).Ticks;
-        Do("focus on");
         Assert.Equal(34, Fuel);
         Assert.Equal(24, O2);
         Assert.True(DateTime.Now.Ticks - UserData.I.Ticks < TimeSpan.TicksPerMinute);
         Assert.Equal(0.24f, Get<SpriteProgressBarController>("O2Gauge").Value, 3);
+        Assert.Contains(Overseer.I.Humans, h => h.IsPulsate && PlayerPrefs.HasKey(h.name + "_need_call"));
+
+        UserData.I.Ticks = DateTime.Now.AddMinutes(-50).Ticks;
+        Do("focus on");
+        Assert.Equal(34, Fuel);
     }
 
     [Fact]
@@ -44,7 +45,7 @@ public class TanksTests : GameTest
     }
 
     [Fact]
-    public void FlameAndStarsFollowTheLowestTankAndAFullTankBoostsThenEasesToHigh()
+    public void FlameAndStarsFollowTheLowestTankAndAFullTankBoostsAcrossScenesThenEasesToHigh()
     {
         Saved.FullCrew();
         PlayerPrefs.SetFloat("CountO2", 100);
@@ -64,9 +65,13 @@ public class TanksTests : GameTest
         Run(0.5f);
         Assert.Equal(FireShipController.START_SIZE_EXTRA, flame.startSize);
         Assert.True(AudioManager.I.IsPlaying("afterburner"));
-        Run(19f);
+        Do("click Ship3DModel");
+        Do("click Ship");
+        Run(0.5f);
+        flame = Get<ParticleSystem>("FlameLeft");
         Assert.Equal(FireShipController.START_SIZE_EXTRA, flame.startSize);
-        Run(3.5f);
+        Assert.Equal(FireShipController.SPEED_STARS_EXTRA, Get<StarBackgroundControllerNew>("StarsNew").Speed);
+        Run(UserData.I.ExtraFireTime + 1.5f);
         Assert.InRange(flame.startSize, FireShipController.START_SIZE_HIGH, FireShipController.START_SIZE_HIGH + 2);
         Assert.False(AudioManager.I.IsPlaying("afterburner"));
     }
