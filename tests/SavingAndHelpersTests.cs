@@ -113,7 +113,7 @@ public class SavingAndHelpersTests : GameTest
         Do("click MainFigure");
         Do("click SelectionTitle");
         Do("type CaptainName gagarin");
-        Assert.Equal("Gagarin", Get<CustomInputField>("CaptainName").Text);
+        Assert.Equal("Gagarin", Get<Text>("CaptainNameLabel").text);
 
         var bar = new GameObject("Bar");
         var label = bar.AddComponent<TMPro.TextMeshProUGUI>();

@@ -31,7 +31,7 @@ public class ShipPartsTests : GameTest
         Assert.Equal("–Fly to Mars", Get<Text>("CaptainDream").text);
         Assert.Equal("Yuri", Get<CustomInputField>("CaptainUserName").Text);
         Assert.False(Obj("CaptainEndTrip").activeSelf);
-        Do("type CaptainUserName Gagarin");
+        Do("type CaptainUserName gagarin");
         Do("type CaptainUserName ");
         Assert.Equal("Gagarin", UserData.I.NameUser);
         Do("click CaptainClose");
