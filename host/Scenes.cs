@@ -59,6 +59,7 @@ namespace Host
             var common1 = Common1(canvas);
             Add<UIManager>(Obj("UIManager"), ("WindowCommon1", common1));
             Add<RENDATIA_WindowManager>(Obj("WindowManager"), ("windows", new[] { common1.gameObject }));
+            Obj("CheatManager").AddComponent<CheatManager>();
         }
 
         static void Story(string key, int next)
@@ -67,6 +68,7 @@ namespace Host
             Text("StoryText", canvas, "", key);
             var screen = Add<SimpleScreen>(Obj("SimpleScreen"), ("idNextLevel", next));
             Button("Next", canvas, screen.Next, "btn_next");
+            Obj("CheatManager").AddComponent<CheatManager>();
         }
 
         static void Welcome()
@@ -93,6 +95,7 @@ namespace Host
             Add<Enviroment3DController>(Obj("Enviroment3D"), ("baseStarBackgroundController", starController),
                 ("fireParticles", new[] { Particles("EngineFireLeft", ship), Particles("EngineFireRight", ship) }),
                 ("bobbingParts", new[] { new FireShipController.BobbingPart { GO = ship } }));
+            Obj("CheatManager").AddComponent<CheatManager>();
         }
 
         static readonly (string name, string group, string question, string[] calls, bool listed, bool skippable, bool manual, int path)[] Figures =
@@ -267,6 +270,7 @@ namespace Host
             Button("Close", buttons, end.Close);
             Button("ShareVK", buttons, end.ShareVK);
             Button("ShareFB", buttons, end.ShareFB);
+            Obj("CheatManager").AddComponent<CheatManager>();
         }
 
         static T Window<T>(GameObject canvas, string name) where T : Component => Obj(name, canvas, false).AddComponent<T>();

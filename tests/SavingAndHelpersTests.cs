@@ -49,7 +49,7 @@ public class SavingAndHelpersTests : GameTest
     }
 
     [Fact]
-    public void CheatsFillTheCrewToggleTheConsoleFlipTheLimitAndWipeTheSaves()
+    public void CheatsFillTheCrewToggleTheConsoleFlipTheLimitAndWipeTheSavesInAnyScene()
     {
         Saved.User();
         StartAt(3);
@@ -63,6 +63,8 @@ public class SavingAndHelpersTests : GameTest
         Do("click ConsoleVip");
         Assert.False(UserData.I.LimitUnclocked);
 
+        Do("click Ship3DModel");
+        Assert.Equal(1, Scene);
         Do("key Insert");
         Run(0.2f);
         Assert.Equal(0, Scene);
