@@ -1,6 +1,7 @@
 // Small replacements, on this machine's loopback, for the outside web services the game reaches:
 // the social network's sign-in and wall API, the image host, and an SMTP server (the SmtpServer
-// package) with STARTTLS for the feedback mail. Start() also points the game's settings at them.
+// package) with STARTTLS for the feedback mail, which it prints as MimeKit reads it. Start() also
+// points the game's settings at them.
 using System;
 using System.Buffers;
 using System.Collections.Concurrent;
@@ -232,7 +233,9 @@ namespace LoopbackServices
             public override Task<SmtpResponse> SaveAsync(ISessionContext context, IMessageTransaction transaction, ReadOnlySequence<byte> buffer, CancellationToken cancellationToken)
             {
                 owner.Messages.Enqueue(Encoding.UTF8.GetString(buffer.ToArray()));
-                Console.WriteLine("[mail server] message from " + transaction.From.User + "@" + transaction.From.Host + " received");
+                var message = MimeKit.MimeMessage.Load(new MemoryStream(buffer.ToArray()), cancellationToken);
+                Console.WriteLine("[mail server] message from " + transaction.From.User + "@" + transaction.From.Host + " received, subject: " + message.Subject);
+                foreach (var line in (message.TextBody ?? "").Replace("\r", "").Split('\n')) Console.WriteLine("[mail server]   " + line);
                 return Task.FromResult(SmtpResponse.Ok);
             }
         }
