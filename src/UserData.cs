@@ -367,7 +367,9 @@ public class UserData : GlobalSingletonBehaviour<UserData>
         else CountChangesDreams = 0;
        
 
-        LimitUnclocked = true;
+        if (PlayerPrefs.HasKey("LimitUnlocked"))
+            LimitUnclocked = Convert.ToBoolean(PlayerPrefs.GetString("LimitUnlocked"));
+        else LimitUnclocked = false;
 
         if (PlayerPrefs.HasKey("ColorShip"))
             ColorShipHex = PlayerPrefs.GetString("ColorShip");

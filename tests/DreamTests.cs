@@ -43,7 +43,6 @@ public class DreamTests : GameTest
         Saved.FullCrew();
         StartAt(3);
         UserData.I.MaxCountNewDreams = 1;
-        CheatManager.I.SwitchVip();
         ChangeDream("Fly to Venus");
         Assert.Equal("Fly to Venus", PlayerPrefs.GetString("NameDream"));
         Assert.Equal(1, PlayerPrefs.GetInt("CountCreatedDreams"));

@@ -37,6 +37,7 @@ public class SavingAndHelpersTests : GameTest
         UserData.I.ColorShipHex = "0A0B0C";
         UserData.I.CountChangesDreams = 2;
         UserData.I.Sound = false;
+        UserData.I.LimitUnclocked = true;
         Do("focus off");
         Do("focus on");
         Do("focus off");
@@ -44,7 +45,7 @@ public class SavingAndHelpersTests : GameTest
         Engine.Quit();
 
         StartAt(3);
-        Assert.Equal((42f, "0A0B0C", 2, false, false), (UserData.I.CountFuel, UserData.I.ColorShipHex, UserData.I.CountChangesDreams, UserData.I.Sound, UserData.I.FirstLaunch));
+        Assert.Equal((42f, "0A0B0C", 2, false, false, true), (UserData.I.CountFuel, UserData.I.ColorShipHex, UserData.I.CountChangesDreams, UserData.I.Sound, UserData.I.FirstLaunch, UserData.I.LimitUnclocked));
         Assert.Equal(0, AudioListener.volume);
     }
 
@@ -61,7 +62,7 @@ public class SavingAndHelpersTests : GameTest
         Assert.True(Obj("CheatConsole").activeSelf);
         Assert.Contains("(Первый запуск)", Get<Text>("ConsoleContent").text);
         Do("click ConsoleVip");
-        Assert.False(UserData.I.LimitUnclocked);
+        Assert.True(UserData.I.LimitUnclocked);
 
         Do("click Ship3DModel");
         Assert.Equal(1, Scene);

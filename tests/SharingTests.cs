@@ -28,7 +28,6 @@ public class SettingsAndMailTests : GameTest
         Assert.False(Open("WindowMonetizationConditions"));
         Assert.True(Open("WindowCommunication"));
 
-        CheatManager.I.SwitchVip();
         Do("click SettingsRestore");
         Assert.False(UserData.I.LimitUnclocked);
         AppStore.Billing.Grant(PurchasingManager.inappDreamsId);
@@ -101,7 +100,6 @@ public class EndTripTests : GameTest
         Saved.FullCrew();
         StartAt(4);
         UserData.I.MaxCountNewDreams = 0;
-        UserData.I.LimitUnclocked = false;
         Do("click NewDream");
         Assert.True(RENDATIA_WindowManager.I.IsOpen("WindowCommon2"));
         Assert.Equal("Dream limit reached", Get<Text>("Common2Title").text);
