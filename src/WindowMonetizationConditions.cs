@@ -10,7 +10,7 @@ public class WindowMonetizationConditions : MonoBehaviour
     }
 
     /// <summary>
-    /// Buy only closes the window, whether unlocked or not.
+    /// Already unlocked, Buy only closes the window; else it asks the store, whose answer closes it.
     /// </summary>
     public void Buy()
     {
@@ -22,14 +22,17 @@ public class WindowMonetizationConditions : MonoBehaviour
 
         AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
 
-        Close();
+        PurchasingManager.I.OnPurchased += OnPurchasedUnlock;
+        PurchasingManager.I.BuyProduct(PurchasingManager.inappDreamsId);
     }
 
     /// <summary>
-    /// Nothing in this class subscribes this handler.
+    /// Buy subscribes this handler; it detaches itself on its first call.
     /// </summary>
     private void OnPurchasedUnlock(bool success, string id)
     {
+        PurchasingManager.I.OnPurchased -= OnPurchasedUnlock;
+
         if (!id.Equals(PurchasingManager.inappDreamsId))
         {
             return;

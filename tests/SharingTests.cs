@@ -25,6 +25,7 @@ public class SettingsAndMailTests : GameTest
         Do("click PrivacyClose");
         Do("click SettingsMonetization");
         Do("click MonetizationBuy");
+        Assert.Contains(Log, l => l.Contains("purchase of unlock_dreams failed"));
         Assert.False(Open("WindowMonetizationConditions"));
         Assert.True(Open("WindowCommunication"));
 
