@@ -51,13 +51,14 @@ public class VKManager : GlobalSingletonBehaviour<VKManager>
     private readonly string clientId = "YOUR_VK_APP_ID";
 
     /// <summary>
-    /// When both the id and the token are already set, callback runs at once and
-    /// callbackLoadComplete is never called; otherwise login happens in a web view.
+    /// When both the id and the token are already set, callbackLoadComplete and callback run at
+    /// once; otherwise login happens in a web view.
     /// </summary>
     public void Auth(Action callback, Action callbackLoadComplete = null)
     {
         if (vkId != null && accessToken != null)
         {
+            if (callbackLoadComplete != null) callbackLoadComplete();
             if (callback != null) callback();
             return;
         }

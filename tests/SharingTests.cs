@@ -129,6 +129,13 @@ public class EndTripTests : GameTest
         Assert.EndsWith("We fly!", post.Message);
         Assert.Equal("456001", post.Attachment);
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, social.UploadedPhotos.Single().Take(4));
+
+        Do("click ShareVK");
+        Do("type VkPostMessage Again!");
+        Do("click VkPostSend");
+        Assert.True(RunUntil(() => social.Posts.Count == 2 && !Obj("SharingShadow").activeSelf));
+        Assert.False(Obj("PreloaderShadow").activeSelf);
+        Assert.Equal(1, social.SignIns);
     }
 
     [Fact]
