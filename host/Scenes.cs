@@ -413,8 +413,8 @@ namespace Host
                 e.AddListener(handler);
                 return Add<UICustomCheckbox>(box, ("checkMark", Obj(name + "Mark", box)), ("onValueChanged", e));
             }
-            Check("CheckNotifications", w.OnChangeNotificationEnable);
-            Check("CheckSound", w.OnChangeSoundsEnable);
+            Set(w, "checkboxNotifications", Check("CheckNotifications", w.OnChangeNotificationEnable));
+            Set(w, "checkboxSound", Check("CheckSound", w.OnChangeSoundsEnable));
             Button("SettingsFeedback", go, w.OpenWindowCall);
             Button("SettingsColor", go, w.SelectColor);
             Button("SettingsShare", go, w.ShareDream);

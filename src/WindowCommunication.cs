@@ -12,8 +12,20 @@ public class WindowCommunication : MonoBehaviour
     [SerializeField]
     private LayoutElement[] scrollElements;
 
+    [SerializeField]
+    private UICustomCheckbox checkboxNotifications;
+
+    [SerializeField]
+    private UICustomCheckbox checkboxSound;
+
+    /// <summary>
+    /// The switches show the saved settings.
+    /// </summary>
     public void Init()
     {
+        checkboxNotifications.IsOn = GlobalSingletonBehaviour<UserData>.I.Push;
+        checkboxSound.IsOn = GlobalSingletonBehaviour<UserData>.I.Sound;
+
         RectTransform canvas = transform.parent.GetComponent<RectTransform>();
         int length = scrollElements.Length;
         for (int i = 0; i < length; i++)

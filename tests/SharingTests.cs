@@ -11,9 +11,13 @@ public class SettingsAndMailTests : GameTest
     public void SettingsWindowSwitchesRemindersOpensItsWindowsAndRestoresOnlyTheDreamsProduct()
     {
         Saved.FullCrew();
+        PlayerPrefs.SetInt("Sound", 0);
         StartAt(3);
         UsePart("Part_Radio");
         Assert.True(Open("WindowCommunication"));
+        Assert.False(Get<UICustomCheckbox>("CheckSound").IsOn);
+        Do("click CheckSound");
+        Assert.True(UserData.I.Sound);
         Do("focus off");
         Do("click CheckNotifications");
         Assert.False(UserData.I.Push);
