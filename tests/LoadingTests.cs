@@ -62,6 +62,7 @@ public class OnlineLoadingTests : GameTest
         Start();
         Run(5f);
         Assert.True(RENDATIA.RENDATIA_WindowManager.I.IsOpen("WindowCommon1"));
+        Assert.Equal("A new version is out. Please update the app.", Get<UnityEngine.UI.Text>("Common1Text").text);
         Assert.False(Get<UnityEngine.UI.Button>("ButtonDreamfly").interactable);
 
         Environment.SetEnvironmentVariable("GAME_TITLE_DATA", Path.Combine(DataDir, "missing.json"));
