@@ -232,8 +232,9 @@ namespace LoopbackServices
             public Store(MailServer owner) { this.owner = owner; }
             public override Task<SmtpResponse> SaveAsync(ISessionContext context, IMessageTransaction transaction, ReadOnlySequence<byte> buffer, CancellationToken cancellationToken)
             {
-                owner.Messages.Enqueue(Encoding.UTF8.GetString(buffer.ToArray()));
-                var message = MimeKit.MimeMessage.Load(new MemoryStream(buffer.ToArray()), cancellationToken);
+                var bytes = buffer.ToArray();
+                owner.Messages.Enqueue(Encoding.UTF8.GetString(bytes));
+                var message = MimeKit.MimeMessage.Load(new MemoryStream(bytes), cancellationToken);
                 Console.WriteLine("[mail server] message from " + transaction.From.User + "@" + transaction.From.Host + " received, subject: " + message.Subject);
                 foreach (var line in (message.TextBody ?? "").Replace("\r", "").Split('\n')) Console.WriteLine("[mail server]   " + line);
                 return Task.FromResult(SmtpResponse.Ok);
