@@ -168,12 +168,12 @@ public class Overseer : LocalSingletonBehaviour<Overseer> {
         }
         selector = 0;
         int index = 0;
-        // Each continue draws again without advancing, so with no filled figures this loop spins
-        // forever within a single frame.
-        while (selector < count - pingingHumans + 1) {
-            // Filled count = Length - not filled; once that many have passed, the pass list resets
-            // so figures can repeat.
-            if (passedHumans.Count.Equals(humans.Length - CountNotPassedHumans())) {
+        // Each continue draws again without advancing, so the draws stop when no figure is
+        // filled.
+        while (selector < count - pingingHumans + 1 && CountNotPassedHumans() < humans.Length) {
+            // Filled count = Length - not filled; once at least that many have passed (replayed
+            // empty figures count too), the pass list resets so figures can repeat.
+            if (passedHumans.Count >= humans.Length - CountNotPassedHumans()) {
                 passedHumans.Clear();
             }
 

@@ -182,6 +182,20 @@ public class CallAndReminderTests : GameTest
     }
 
     [Fact]
+    public void PingsLeftOnAFigureEmptiedSinceAreAnsweredAndTheFilledOnesArePingedNext()
+    {
+        Saved.FullCrew();
+        PlayerPrefs.SetString("TicksRefresh", DateTime.Now.AddDays(-1).Ticks.ToString());
+        foreach (var name in new[] { "Figure_Family", "Figure_Friends", "Figure_Mentor" })
+            PlayerPrefs.SetString(name + "_need_call", "true");
+        StartAt(3);
+        Do("click Figure_Family");
+        Do("click Figure_Friends");
+        Assert.True(Task.Run(() => Do("click Figure_Mentor")).Wait(TimeSpan.FromSeconds(10)), "the pings hang");
+        Assert.Contains(Overseer.I.Humans, h => h.IsPulsate && h.IsFilled());
+    }
+
+    [Fact]
     public void TutorialWaitsForTheMoneyMessageTheFigureOpened()
     {
         Saved.User(("Figure_Family", new[] { "Mom" }), ("Figure_Friends", new[] { "Ann" }), ("Figure_Supporter", new[] { "Max" }));
