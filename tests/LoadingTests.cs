@@ -65,6 +65,17 @@ public class OnlineLoadingTests : GameTest
         Assert.Equal("A new version is out. Please update the app.", Get<UnityEngine.UI.Text>("Common1Text").text);
         Assert.False(Get<UnityEngine.UI.Button>("ButtonDreamfly").interactable);
 
+        Application.version = "1.9";
+        Environment.SetEnvironmentVariable("GAME_TITLE_DATA", TitleData("1.10", "5"));
+        Start();
+        Run(1f);
+        Assert.True(RENDATIA.RENDATIA_WindowManager.I.IsOpen("WindowCommon1"));
+        Application.version = "1.2.3";
+        Environment.SetEnvironmentVariable("GAME_TITLE_DATA", TitleData("1.2.3", "5"));
+        Start();
+        Run(0.5f);
+        Assert.True(Get<UnityEngine.UI.Button>("ButtonDreamfly").interactable);
+
         Environment.SetEnvironmentVariable("GAME_TITLE_DATA", Path.Combine(DataDir, "missing.json"));
         Start();
         Run(0.5f);
