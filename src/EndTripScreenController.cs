@@ -172,8 +172,12 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 		Debug.Log ("Response from vk (HandlerSaveWallPhoto): \n" + response);
 		JSON j = new JSON ();
 		j.serialized = response;
-		// Assumes the response array holds at least one photo; its first id is shared.
+		// The first saved photo's id is shared; a failed save (no photo) ends the share.
 		JSON[] result = j.ToArray<JSON> ("response");
+		if (result.Length == 0) {
+			HandlerShare ();
+			return;
+		}
 		VKManager.I.Share (string.Format ("{0}\n\r{1}\n\r{2}", RENDATIA_LocalizationManager.I.GetLocalizedString ("lbl_dreamfly"),
 			RENDATIA_LocalizationManager.I.GetLocalizedString ("lbl_sharing_message"),
 			vkMessage), result [0].ToString ("id"), HandlerShare);
@@ -186,7 +190,9 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	IEnumerator RequestUploadWallImage (string url)
 	{
 		WWWForm form = new WWWForm ();
-		form.AddBinaryData ("photo", CaptureScreen().EncodeToPNG (), "screenShot.png", "image/png");
+		Texture2D shot = CaptureScreen ();
+		form.AddBinaryData ("photo", shot.EncodeToPNG (), "screenShot.png", "image/png");
+		Destroy (shot);
 		
 		string response = string.Empty;
 		
@@ -196,6 +202,8 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 			
 			if (request.isError) {
 				Debug.Log ("RequestUploadWallImage photo: " + request.error);
+				HandlerShare ();
+				yield break;
 			} else {
 				response = request.downloadHandler.text;
 			}
@@ -254,7 +262,9 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	private void LoginHandleResult(ILoginResult result)
 	{
 		sharingShadow.gameObject.SetActive (true);
-		var tex = CaptureScreen().EncodeToPNG();
+		Texture2D shot = CaptureScreen ();
+		var tex = shot.EncodeToPNG();
+		Destroy (shot);
 		
 		// This callback is set on the process-wide ServicePointManager, so it applies to every
 		// later request made through it, not just this upload.
@@ -318,7 +328,8 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	}
 
 	/// <summary>
-	/// Objects in objectsNotShare are hidden only for this render and shown again before returning.
+	/// Objects in objectsNotShare are hidden only for this render and shown again before returning;
+	/// the caller destroys the texture it gets once encoded.
 	/// </summary>
 	Texture2D CaptureScreen ()
 	{
@@ -336,6 +347,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 		img.Apply ();
 		RenderTexture.active = RT;
 		Cam.targetTexture = null;
+		Destroy (Renderer);
 
 		SetActiveObjects (objectsNotShare, true);
 		return img;

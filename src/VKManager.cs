@@ -130,7 +130,7 @@ public class VKManager : GlobalSingletonBehaviour<VKManager>
 
         // Passing body bytes makes WWW send a POST to the same URL, whose query already carries
         // the parameters.
-        WWW www = new WWW(method, postData);
+        using WWW www = new WWW(method, postData);
 
         yield return www;
 
@@ -194,7 +194,7 @@ public class VKManager : GlobalSingletonBehaviour<VKManager>
 
         byte[] postData = Encoding.UTF8.GetBytes(method);
 
-        WWW www = new WWW(method, postData);
+        using WWW www = new WWW(method, postData);
 
         yield return www;
 
@@ -238,7 +238,8 @@ public class VKManager : GlobalSingletonBehaviour<VKManager>
     {
         if (saveWallPhoto != null)
         {
-            saveWallPhoto(response.DataAsText);
+            // A failed request (network error or timeout) has no response; the callback gets null.
+            saveWallPhoto(response != null ? response.DataAsText : null);
             saveWallPhoto = null;
         }
     }

@@ -140,6 +140,18 @@ public class EndTripTests : GameTest
         Assert.True(RunUntil(() => social.Posts.Count == 2 && !Obj("SharingShadow").activeSelf));
         Assert.False(Obj("PreloaderShadow").activeSelf);
         Assert.Equal(1, social.SignIns);
+
+        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        closed.Stop();
+        UnityEngine.Networking.HostMapping.Set("api.vk.com", closed.LocalEndpoint.ToString());
+        try
+        {
+            string saved = "";
+            VKManager.I.SaveWallPhoto(text => saved = text, "p3", "1", "h3");
+            Assert.True(RunUntil(() => saved == null), "a failed save never answers");
+        }
+        finally { UnityEngine.Networking.HostMapping.Set("api.vk.com", social.Address); }
     }
 
     [Fact]

@@ -94,7 +94,7 @@ namespace UnityEngine
     }
 
     /// <summary>GET, or POST when body bytes are given; a yield waits until it is done.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Task task;
         public string text { get; private set; } = "";
@@ -122,5 +122,8 @@ namespace UnityEngine
             }
             catch (Exception e) { error = e.Message; }
         }
+
+        /// <summary>Nothing native is held here: the reply is read whole when it arrives.</summary>
+        public void Dispose() { }
     }
 }
