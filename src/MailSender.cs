@@ -14,7 +14,7 @@ public static class MailSender
             return false;
         }
 
-        MailMessage mail = new MailMessage();
+        using MailMessage mail = new MailMessage();
         mail.From = new MailAddress(fromEmail, fromEmail);
         mail.Sender = new MailAddress(fromEmail, fromEmail);
 
@@ -23,9 +23,10 @@ public static class MailSender
         mail.Subject = subject;
         mail.Body = message;
 
-        SmtpClient smtpServer = new SmtpClient(System.Environment.GetEnvironmentVariable("GAME_SMTP_HOST") ?? "smtp.gmail.com");
+        using SmtpClient smtpServer = new SmtpClient(System.Environment.GetEnvironmentVariable("GAME_SMTP_HOST") ?? "smtp.gmail.com");
         smtpServer.Port = int.Parse(System.Environment.GetEnvironmentVariable("GAME_SMTP_PORT") ?? "587");
-        smtpServer.Credentials = new NetworkCredential("feedback-sender@mail.example", "SMTP_PASSWORD");
+        // The account's password is a setting, kept out of the build.
+        smtpServer.Credentials = new NetworkCredential("feedback-sender@mail.example", System.Environment.GetEnvironmentVariable("GAME_SMTP_PASSWORD"));
         smtpServer.EnableSsl = true;
         // This sets a process-wide callback that affects every later SSL connection, not just this
         // one.
