@@ -55,7 +55,9 @@ public class PipeSegment : MonoBehaviour {
     private IEnumerator Outing(float delay) {
         yield return new WaitForSeconds(delay);
 
-        if (counterPass.Equals(0)) {
+        // Releases the hold this passage's TurnActive took; the animation stops only when no
+        // other user holds the segment.
+        if (counterPass > 0) {
             TurnActive(false);
         }
     }

@@ -156,9 +156,8 @@ public class WindowCall : MonoBehaviour
            SortButtons(humanButtons[2]);
         }
 
-        // Index of the person in Humans; uses the clicked button's ID even when the centre button
-        // was highlighted.
-        SelectedIndex = humanButton.ID + SelectedID;
+        // Index in Humans of the highlighted person: the centre one when the carousel moved.
+        SelectedIndex = SelectedButton.ID + SelectedID;
     }
 
     private void DeselectAll()
@@ -202,6 +201,7 @@ public class WindowCall : MonoBehaviour
             if (i > Figure.Humans.Count - 1)
             {
                 humanButtons[i].gameObject.SetActive(false);
+                humanButtons[i].Human = null;
             }
             else
             {
@@ -220,7 +220,8 @@ public class WindowCall : MonoBehaviour
                 humanButtons[i].transform.SetAsLastSibling();
                 selectedIndexSibling = humanButtons[i].transform.GetSiblingIndex();
                 SelectedButton = humanButtons[i];
-                nameHumanText.text = humanButtons[i].Human.Name;
+                // An empty figure leaves the selected button without a person, and no name shows.
+                nameHumanText.text = humanButtons[i].Human != null ? humanButtons[i].Human.Name : string.Empty;
                 SelectedHuman = humanButtons[i].Human;
                 continue;
             }

@@ -28,6 +28,18 @@ namespace RENDATIA
                 RepaintText();
             }
         }
+
+        /// <summary>
+        /// The manager outlives the scene, so a destroyed item leaves its events.
+        /// </summary>
+        void OnDestroy()
+        {
+            if (GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.Inited)
+            {
+                GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageChanged -= OnLanguageChanged;
+                GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageLoaded -= OnLanguageLoaded;
+            }
+        }
         #endregion
 
         /// <summary>
