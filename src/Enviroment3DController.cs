@@ -84,6 +84,7 @@ public class Enviroment3DController : MonoBehaviour
             yield return null;
         }
 
+        GlobalSingletonBehaviour<UserData>.I.ExtreSoundTime = 0f;
         HandlerFuel(GlobalSingletonBehaviour<UserData>.I.MinimumTankValue);
     }
 

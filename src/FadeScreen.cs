@@ -19,8 +19,11 @@ public class FadeScreen : LocalSingletonBehaviour<FadeScreen>
     // Method has instantly appear or disappear fade
     public void SetFade(bool value)
     {
-        // Keeps the image RGB and sets alpha to exactly 1 or 0. It does not activate the image
-        // object.
+        // Keeps the image RGB and sets alpha to exactly 1 or 0; appearing shows the image object.
+        if (value)
+        {
+            fadeImage.gameObject.SetActive(true);
+        }
         fadeImage.color = new Color(fadeImage.color.r, fadeImage.color.g, fadeImage.color.b, value ? 1 : 0);
     }
 

@@ -148,8 +148,16 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 		}
 
 		GlobalSingletonBehaviour<UserData>.I.ExtreSoundTime = 0f;
-		// Passing Extra as the previous power makes the drop to High gradual instead of a jump.
-		SetPower(FirePower.High, FirePower.Extra);
+		// Passing Extra as the previous power makes the drop to High gradual instead of a jump; a
+		// lowest tank under 75 goes to its own band.
+		if (GlobalSingletonBehaviour<UserData>.I.MinimumTankValue >= 75f)
+		{
+			SetPower(FirePower.High, FirePower.Extra);
+		}
+		else
+		{
+			UpdatePower();
+		}
 		GlobalSingletonBehaviour<AudioManager>.I.StopAudio("afterburner", 1.5f);
 	}
 
@@ -189,12 +197,12 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 
 	/// <summary>
 	/// Eases from extra to high over 30 steps of 0.025 seconds, about 0.75 seconds; the last step
-	/// ends just short of the High values.
+	/// sets the High values.
 	/// </summary>
 	private IEnumerator DampHighFirePower()
 	{
 		var count = 30;
-		for (int i = 0; i < count; i++)
+		for (int i = 0; i <= count; i++)
 		{
 			SetSizeParticles(Mathf.Lerp(START_SIZE_EXTRA, START_SIZE_HIGH, (float)i / (float)count));
 			baseStarBackgroundController.SetSpeed(Mathf.Lerp(SPEED_STARS_EXTRA, SPEED_STARS_HIGH, (float)i / (float)count));

@@ -86,17 +86,18 @@ public class ShipController3D : MonoBehaviour
 
         // When both rates stay under filterNoiseRot, a checker waits timeBackRotCheck seconds and
         // then lets the ship ease back to startRot. backingRot keeps a second checker from
-        // starting meanwhile.
+        // starting meanwhile; the checker is started by name so that its name stops it.
         if (!noisePassedRotX && !noisePassedRotY)
         {
             if (!backingRot)
             {
-                StartCoroutine(BackToOriginRotChecker());
+                StartCoroutine("BackToOriginRotChecker");
             }
         }
         else
         {
             StopCoroutine("BackToOriginRotChecker");
+            backingRot = false;
             needBackRot = false;
         }
 
@@ -153,12 +154,13 @@ public class ShipController3D : MonoBehaviour
         {
             if (!backingPos)
             {
-                StartCoroutine(BackToOriginPosChecker());
+                StartCoroutine("BackToOriginPosChecker");
             }
         }
         else
         {
             StopCoroutine("BackToOriginPosChecker");
+            backingPos = false;
             needBackPos = false;
         }
 

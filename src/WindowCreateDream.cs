@@ -148,16 +148,21 @@ public class WindowCreateDream : MonoBehaviour
         inputNameDream.Text = inputNameDream.Text.Trim();
         inputName.Text = inputName.Text.Trim();
 
-        // Each empty field gets its own warning and the method stops before anything is saved.
+        // Each empty field gets its own warning and the method stops, unmuted, before anything is
+        // saved.
         if(string.IsNullOrEmpty(inputName.Text) && !string.IsNullOrEmpty(inputNameDream.Text))
         {
             inputName.GetComponent<InputFieldValidationUI>().EnableWarning(true);
+            inputName.MuteAudio = false;
+            inputNameDream.MuteAudio = false;
             return;
         }
 
         if(string.IsNullOrEmpty(inputNameDream.Text) && !string.IsNullOrEmpty(inputName.Text))
         {
             inputNameDream.GetComponent<InputFieldValidationUI>().EnableWarning(true);
+            inputName.MuteAudio = false;
+            inputNameDream.MuteAudio = false;
             return;
         }
 
@@ -165,6 +170,8 @@ public class WindowCreateDream : MonoBehaviour
         {
             inputName.GetComponent<InputFieldValidationUI>().EnableWarning(true);
             inputNameDream.GetComponent<InputFieldValidationUI>().EnableWarning(true);
+            inputName.MuteAudio = false;
+            inputNameDream.MuteAudio = false;
             return;
         }
 
@@ -204,7 +211,6 @@ public class WindowCreateDream : MonoBehaviour
             LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, OnFinishClose, "WindowCreateDream", false, false);
         }
 
-        // On the early returns above, audio stays muted.
         inputName.MuteAudio = false;
         inputNameDream.MuteAudio = false;
     }

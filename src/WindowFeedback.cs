@@ -38,7 +38,8 @@ public class WindowFeedback : MonoBehaviour
         inputFieldMessage.GetComponent<InputFieldValidationUI>().IsWarning = false;
         inputFieldEmail.GetComponent<InputFieldValidationUI>().IsWarning = false;
 
-        // Hide unsubscribes, but Send does not, so Init after Send adds another subscription.
+        // Send does not unsubscribe as Hide does, so the handler is taken off before it is added.
+        inputFieldMessage.GetComponent<AutoSubmitInputField>().OnUpdate -= OnUpdateMessageField;
         inputFieldMessage.GetComponent<AutoSubmitInputField>().OnUpdate += OnUpdateMessageField;
     }
 

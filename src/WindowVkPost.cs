@@ -30,7 +30,8 @@ public class WindowVkPost : MonoBehaviour
     {
         inputFieldMessage.text = string.Empty;
         inputFieldMessage.GetComponent<InputFieldValidationUI>().IsWarning = false;
-        // Unsubscribed only in Hide, so Init after Send adds another subscription.
+        // Send does not unsubscribe as Hide does, so the handler is taken off before it is added.
+        inputFieldMessage.GetComponent<AutoSubmitInputField>().OnUpdate -= OnUpdateMessageField;
         inputFieldMessage.GetComponent<AutoSubmitInputField>().OnUpdate += OnUpdateMessageField;
     }
 

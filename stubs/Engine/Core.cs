@@ -142,6 +142,7 @@ namespace UnityEngine
         internal readonly IEnumerator root;
         internal object waitingFor;
         internal bool done;
+        internal string methodName;
         internal Coroutine(IEnumerator root) { this.root = root; stack.Push(root); }
     }
 
@@ -159,9 +160,18 @@ namespace UnityEngine
             return co;
         }
 
+        /// <summary>Starts this behaviour's routine of that name (no arguments), so that its name can stop it.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var co = new Coroutine((IEnumerator)Engine.Find(GetType(), methodName, 0).Invoke(this, null)) { methodName = methodName };
+            coroutines.Add(co);
+            Engine.Step(this, co);
+            return co;
+        }
+
         public void StopCoroutine(IEnumerator routine) { foreach (var co in coroutines.Where(c => c.root == routine)) co.done = true; }
-        /// <summary>As in the engine, a name stops only routines started by name, and none are.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>As in the engine, a name stops only routines started by name.</summary>
+        public void StopCoroutine(string methodName) { foreach (var co in coroutines.Where(c => c.methodName == methodName)) co.done = true; }
         public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; }
     }
 
