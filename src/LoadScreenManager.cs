@@ -133,8 +133,9 @@ public class LoadScreenManager : LocalSingletonBehaviour<LoadScreenManager>
     private void GameVersionHandler(string version)
     {
         // Compared part by part, so 1.10 is newer than 1.9; a version of one part reads as N.0.
-        Version playfabVersion = Version.Parse(version.Contains(".") ? version : version + ".0");
-        Version localVersion = Version.Parse(Application.version.Contains(".") ? Application.version : Application.version + ".0");
+        Version ReadVersion(string text) => Version.Parse(text.Contains(".") ? text : text + ".0");
+        Version playfabVersion = ReadVersion(version);
+        Version localVersion = ReadVersion(Application.version);
         if (localVersion < playfabVersion)
         {
             UIManager.I.WindowCommon1.Init(RENDATIA_LocalizationManager.I.GetLocalizedString("lbl_info_title"), RENDATIA_LocalizationManager.I.GetLocalizedString("lbl_update_app_text"), RENDATIA_LocalizationManager.I.GetLocalizedString("btn_ok"));

@@ -152,18 +152,14 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         /// <summary>Runs the routine at once up to its first yield, as the engine does.</summary>
-        public Coroutine StartCoroutine(IEnumerator routine)
-        {
-            var co = new Coroutine(routine);
-            coroutines.Add(co);
-            Engine.Step(this, co);
-            return co;
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
 
         /// <summary>Starts this behaviour's routine of that name (no arguments), so that its name can stop it.</summary>
-        public Coroutine StartCoroutine(string methodName)
+        public Coroutine StartCoroutine(string methodName) => Begin((IEnumerator)Engine.Find(GetType(), methodName, 0).Invoke(this, null), methodName);
+
+        Coroutine Begin(IEnumerator routine, string methodName)
         {
-            var co = new Coroutine((IEnumerator)Engine.Find(GetType(), methodName, 0).Invoke(this, null)) { methodName = methodName };
+            var co = new Coroutine(routine) { methodName = methodName };
             coroutines.Add(co);
             Engine.Step(this, co);
             return co;
