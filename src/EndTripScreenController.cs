@@ -263,7 +263,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	{
 		sharingShadow.gameObject.SetActive (true);
 		Texture2D shot = CaptureScreen ();
-		var tex = shot.EncodeToPNG();
+		var png = shot.EncodeToPNG();
 		Destroy (shot);
 		
 		// This callback is set on the process-wide ServicePointManager, so it applies to every
@@ -275,7 +275,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 			
 			var values = new NameValueCollection
 			{
-				{ "image", Convert.ToBase64String(tex) },
+				{ "image", Convert.ToBase64String(png) },
 				{ "type", "base64" }
 			};
 			w.Headers.Add("Authorization", "Client-ID " + clientId);
@@ -335,19 +335,19 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	{
 		SetActiveObjects (objectsNotShare, false);
 
-		RenderTexture Renderer = new RenderTexture (Screen.width, Screen.height, 0);
-		RenderTexture RT = RenderTexture.active;
+		RenderTexture renderTexture = new RenderTexture (Screen.width, Screen.height, 0);
+		RenderTexture previousActive = RenderTexture.active;
 		// ReadPixels copies from RenderTexture.active, so this must be set before reading, and the
 		// previous target restored afterwards so the camera renders to the screen again.
-		RenderTexture.active = Renderer;
-		Cam.targetTexture = Renderer;
+		RenderTexture.active = renderTexture;
+		Cam.targetTexture = renderTexture;
 		Cam.Render ();
-		Texture2D img = new Texture2D (Renderer.width, Renderer.height);
+		Texture2D img = new Texture2D (renderTexture.width, renderTexture.height);
 		img.ReadPixels (new Rect (0, 0, img.width, img.height), 0, 0);
 		img.Apply ();
-		RenderTexture.active = RT;
+		RenderTexture.active = previousActive;
 		Cam.targetTexture = null;
-		Destroy (Renderer);
+		Destroy (renderTexture);
 
 		SetActiveObjects (objectsNotShare, true);
 		return img;

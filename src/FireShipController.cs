@@ -161,7 +161,7 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 		GlobalSingletonBehaviour<AudioManager>.I.StopAudio("afterburner", 1.5f);
 	}
 
-	private void SetPower(FirePower power, FirePower preview = FirePower.Null)
+	private void SetPower(FirePower power, FirePower previous = FirePower.Null)
 	{
 		switch (power)
 		{
@@ -170,7 +170,7 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 				baseStarBackgroundController.SetSpeed(SPEED_STARS_EXTRA);
 				break;
 			case FirePower.High:
-				if (preview == FirePower.Extra)
+				if (previous == FirePower.Extra)
 				{
 					StartCoroutine(DampHighFirePower());
 				}
