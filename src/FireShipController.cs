@@ -204,8 +204,8 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 		var count = 30;
 		for (int i = 0; i <= count; i++)
 		{
-			SetSizeParticles(Mathf.Lerp(START_SIZE_EXTRA, START_SIZE_HIGH, (float)i / (float)count));
-			baseStarBackgroundController.SetSpeed(Mathf.Lerp(SPEED_STARS_EXTRA, SPEED_STARS_HIGH, (float)i / (float)count));
+			SetSizeParticles(Mathf.Lerp(START_SIZE_EXTRA, START_SIZE_HIGH, (float)i / count));
+			baseStarBackgroundController.SetSpeed(Mathf.Lerp(SPEED_STARS_EXTRA, SPEED_STARS_HIGH, (float)i / count));
 			yield return new WaitForSeconds(DAMP_DOWN_POWER);
 		}
 	}

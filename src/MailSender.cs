@@ -30,7 +30,7 @@ public static class MailSender
         smtpServer.EnableSsl = true;
         // This sets a process-wide callback that affects every later SSL connection, not just this
         // one.
-        ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)((System.Object s, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None; });
+        ServicePointManager.ServerCertificateValidationCallback = (System.Object s, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None; };
 
         // Отправляем письмо
         smtpServer.Send(mail);

@@ -12,8 +12,8 @@ namespace RENDATIA
         #region UNITY METHODS
         void Awake()
         {
-            GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageChanged += new System.Action(OnLanguageChanged);
-            GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageLoaded += new System.Action(OnLanguageLoaded);
+            GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageChanged += OnLanguageChanged;
+            GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I.OnLanguageLoaded += OnLanguageLoaded;
 
             if(GlobalSingletonBehaviour<RENDATIA_LocalizationManager>.I == null)
             {
