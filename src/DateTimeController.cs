@@ -51,10 +51,7 @@ public class DateTimeController : LocalSingletonBehaviour<DateTimeController> {
 
 			var minutesNow = TimeSpan.FromTicks(DateTime.Now.Ticks).TotalMinutes;
 			var minutesUserDefaults = TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.Ticks).TotalMinutes;
-			var minutesUserDefaultsRefresh = TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.TicksRefresh).TotalMinutes;
-			float secondsUserDefaults = (float)TimeSpan.FromTicks(DateTime.Now.Ticks).TotalSeconds - (float)TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.Ticks).TotalSeconds;
 			var minutsPassed = Convert.ToInt32(minutesNow - minutesUserDefaults);
-			var minutsPassedRefresh = Convert.ToInt32(minutesNow - minutesUserDefaultsRefresh);
 			// Compares calendar-day counts (whole days, turning at midnight); any day change pings
 			// the crew and moves the refresh mark.
 			if (Math.Floor(TimeSpan.FromTicks(DateTime.Now.Ticks).TotalDays) != Math.Floor(TimeSpan.FromTicks(GlobalSingletonBehaviour<UserData>.I.TicksRefresh).TotalDays))

@@ -77,12 +77,8 @@ public class ShipController3D : MonoBehaviour
             newEuler.x = 20f;
         }
 
-        noisePassedRotX = Mathf.Abs(initialOrientationX + Input.gyro.rotationRateUnbiased.x) >= filterNoiseRot
-            ? true
-            : false;
-        noisePassedRotY = Mathf.Abs(initialOrientationY + Input.gyro.rotationRateUnbiased.y) >= filterNoiseRot
-            ? true
-            : false;
+        noisePassedRotX = Mathf.Abs(initialOrientationX + Input.gyro.rotationRateUnbiased.x) >= filterNoiseRot;
+        noisePassedRotY = Mathf.Abs(initialOrientationY + Input.gyro.rotationRateUnbiased.y) >= filterNoiseRot;
 
         // When both rates stay under filterNoiseRot, a checker waits timeBackRotCheck seconds and
         // then lets the ship ease back to startRot. backingRot keeps a second checker from
@@ -143,12 +139,8 @@ public class ShipController3D : MonoBehaviour
             newPos.x = startPos.x + maxOffsetX / 2;
         }
 
-        noisePassedPosX = Mathf.Abs(initialOrientationX + Input.gyro.rotationRateUnbiased.x) >= filterNoisePos
-            ? true
-            : false;
-        noisePassedPosY = Mathf.Abs(initialOrientationY + Input.gyro.rotationRateUnbiased.y) >= filterNoisePos
-            ? true
-            : false;
+        noisePassedPosX = Mathf.Abs(initialOrientationX + Input.gyro.rotationRateUnbiased.x) >= filterNoisePos;
+        noisePassedPosY = Mathf.Abs(initialOrientationY + Input.gyro.rotationRateUnbiased.y) >= filterNoisePos;
 
         if (!noisePassedPosX && !noisePassedPosY)
         {

@@ -45,8 +45,7 @@ public class ShipScreenInit : LocalSingletonBehaviour<ShipScreenInit>
 
         foreach (HumanFigure figure in LocalSingletonBehaviour<Overseer>.I.Humans)
         {
-            HumanFigure current = figure;
-            current.OnUse += () => OpenWindowCall(current);
+            figure.OnUse += () => OpenWindowCall(figure);
         }
 
         if (string.IsNullOrEmpty(GlobalSingletonBehaviour<UserData>.I.NameDream) || GlobalSingletonBehaviour<TransitionManager>.I.NewDream)

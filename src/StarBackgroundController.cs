@@ -31,7 +31,6 @@ public class StarBackgroundController : BaseStarBackgroundController
 
     private void OnShipFuelUpdated(Notification notification)
     {
-        var currentFuel = Convert.ToSingle(notification.data) / 100 * (maxSpeed - minSpeed);
-        baseSpeed = currentFuel + minSpeed;
+        baseSpeed = Convert.ToSingle(notification.data) / 100 * (maxSpeed - minSpeed) + minSpeed;
     }
 }

@@ -36,7 +36,6 @@ public class StarBackgroundControllerNew : BaseStarBackgroundController
     {
         // Fuel percent f gives baseSpeed = minSpeed + f/100 × (maxSpeed − minSpeed), replacing any
         // value set by SetSpeed.
-        var currentFuel = Convert.ToSingle(notification.data) / 100 * (maxSpeed - minSpeed);
-        baseSpeed = currentFuel + minSpeed;
+        baseSpeed = Convert.ToSingle(notification.data) / 100 * (maxSpeed - minSpeed) + minSpeed;
     }
 }

@@ -220,8 +220,6 @@ public class VKManager : GlobalSingletonBehaviour<VKManager>
 
     IEnumerator WWWSaveWallPhoto(string photo, string server, string hash)
     {
-        string method = string.Format(SAVE_WALL_PHOTO, photo, server, hash, accessToken);
-
         HTTPRequest request = new HTTPRequest(new Uri("https://api.vk.com/method/photos.saveWallPhoto"),
             HTTPMethods.Post, OnRequestSaveWallPhotoFinished);
 
