@@ -20,7 +20,7 @@ public class CheatManager : LocalSingletonBehaviour<CheatManager>
     /// </summary>
     public static readonly Dictionary<KeyCode, Dictionary<int, string>> CheatCommands = new Dictionary<KeyCode, Dictionary<int, string>>() {
         { KeyCode.Insert, new Dictionary<int, string>() { {-1, "ClearSaves"} } },
-        { KeyCode.Delete, new Dictionary<int, string>() { {3, "FillAllHumans"} } }
+        { KeyCode.Delete, new Dictionary<int, string>() { {TransitionManager.idSceneShip, "FillAllHumans"} } }
     };
 
     protected override void Awake()
@@ -55,14 +55,14 @@ public class CheatManager : LocalSingletonBehaviour<CheatManager>
     public void ClearSaves()
     {
         // Prefs are wiped and flushed before UserData reloads and writes back, and only then is
-        // scene 0 loaded.
+        // the loader scene loaded.
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
 
         GlobalSingletonBehaviour<UserData>.I.LoadAll(true);
         GlobalSingletonBehaviour<UserData>.I.SaveAll(true);
 
-        GlobalSingletonBehaviour<TransitionManager>.I.LoadScene(0);
+        GlobalSingletonBehaviour<TransitionManager>.I.LoadScene(TransitionManager.idSceneLoader);
 
         Debug.Log("All saves was success deleted!");
     }

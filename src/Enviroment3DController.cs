@@ -34,23 +34,23 @@ public class Enviroment3DController : MonoBehaviour
     {
         if (GlobalSingletonBehaviour<UserData>.I.ExtraFireTime > 1f)
         {
-            baseStarBackgroundController.SetSpeed(5);
+            baseStarBackgroundController.SetSpeed(FireShipController.SPEED_STARS_EXTRA);
             SetLifetimeParticles(START_LIFETIME_EXTRA);
             StartCoroutine(FullTankBehaviour(GlobalSingletonBehaviour<UserData>.I.ExtraFireTime));
         }
         else if (fuel <= 100 && fuel >= 75)
         {
-            baseStarBackgroundController.SetSpeed(0.5f);
+            baseStarBackgroundController.SetSpeed(FireShipController.SPEED_STARS_HIGH);
             SetLifetimeParticles(START_LIFETIME_HIGH);
         }
         else if (fuel < 75 && fuel >= 50)
         {
-            baseStarBackgroundController.SetSpeed(0.3f);
+            baseStarBackgroundController.SetSpeed(FireShipController.SPEED_STARS_MIDDLE);
             SetLifetimeParticles(START_LIFETIME_MIDDLE);
         }
         else
         {
-            baseStarBackgroundController.SetSpeed(0.1f);
+            baseStarBackgroundController.SetSpeed(FireShipController.SPEED_STARS_LOW);
             SetLifetimeParticles(START_LIFETIME_LOW);
         }
     }

@@ -88,9 +88,8 @@ public class Loader : LocalSingletonBehaviour<Loader>
         }
         else
         {
-            // 3 matches TransitionManager.idSceneShip, so players with saved data go straight to
-            // the ship scene.
-            idScene = 3;
+            // Players with saved data go straight to the ship scene.
+            idScene = TransitionManager.idSceneShip;
         }
 
         asyns = SceneManager.LoadSceneAsync(idScene, LoadSceneMode.Single);

@@ -17,10 +17,10 @@ public class TransitionManager : GlobalSingletonBehaviour<TransitionManager>
     public int TargetScene;
 
     // Scenes ID
-    private const int idSceneLoader = 0;
+    public const int idSceneLoader = 0;
     /// <summary>
     /// These IDs are build indexes, so reordering scenes in the build settings changes what each
-    /// method loads. Loader and CheatManager also hardcode 3 and 0.
+    /// method loads.
     /// </summary>
     public const int idSceneWelcome = 1;
     private const int idSceneHistory1 = 2;
