@@ -30,7 +30,7 @@ public class ButtonDreamfly : MonoBehaviour
     }
     public void Click()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * (-1.5f));
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         if (string.IsNullOrEmpty(UserData.I.NameDream))
         {
             return;

@@ -23,7 +23,7 @@ public class ButtonHuman : MonoBehaviour
     }
     public void Select()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * (-1.5f));
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         CheckSetup();
         rectTransform.sizeDelta = new Vector2(sizeOn, sizeOn);
     }

@@ -127,8 +127,7 @@ public class ButtonShip : MonoBehaviour, ISelection, IPulser, IPointerClickHandl
 	{
 		if (type == ShipTankType.Fuel)
 		{
-			// The negated negative factor makes this 1.5 times SoundsVolume.
-			GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * (-1.5f));
+			GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * 1.5f);
 		}
 		else
 		{

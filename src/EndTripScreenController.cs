@@ -57,8 +57,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 
 	public void CreateNewDream ()
 	{
-		// The negated negative gives 1.5 times the sound volume, e.g. 0.4 becomes 0.6.
-		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 
 		if (!UserData.I.LimitUnclocked) {
 			// With MaxCountNewDreams 3, counts 0 to 2 start a new dream and 3 opens the buy-unlock
@@ -114,7 +113,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	/// restarts.
 	/// </summary>
 	void CreateNewDreamAction() {
-		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 		UserData.I.CountChangesDreams++;
 		UserData.I.NameDream = string.Empty;
 		UserData.I.SaveAll (true);
@@ -124,13 +123,13 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 
 	public void Close ()
 	{
-		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 		TransitionManager.I.LoadShipScene ();
 	}
 
 	public void ShareVK ()
 	{
-		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 		if (Application.internetReachability == NetworkReachability.NotReachable) {
 			return;
 		}
@@ -227,7 +226,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 
 	public void ShareFB ()
 	{
-		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+		AudioManager.I.PlayAudio ("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 		if (Application.internetReachability == NetworkReachability.NotReachable) {
 			return;
 		}

@@ -11,7 +11,7 @@ public class HumanButtonTeam : BaseButtonTeam
 
 	public override void Click()
 	{
-		GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * (-1.5f));
+		GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * 1.5f);
 		// The figure is called only after the team window has finished closing.
 		LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, OnFinishCloseWindowTeam, "WindowTeam", false);
 	}

@@ -8,7 +8,7 @@ public class ShipTransit3dModel : MonoBehaviour, IPointerClickHandler
 {
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * (-1.5f));
+		GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * 1.5f);
 
 		LocalSingletonBehaviour<FadeScreen>.I.StartFadeIn(null, OnFadeIn, false);
 	}

@@ -12,7 +12,7 @@ public class SimpleButtonTeam : BaseButtonTeam {
 
 	public override void Click()
 	{
-		GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * (-1.5f));
+		GlobalSingletonBehaviour<AudioManager>.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, GlobalSingletonBehaviour<AudioManager>.I.SoundsVolume * 1.5f);
 		// Closing the window first means the event runs only after the window is gone.
 		LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null,OnClick, "WindowTeam", false);
 	}

@@ -138,8 +138,7 @@ public class WindowCreateDream : MonoBehaviour
         inputName.MuteAudio = true;
         inputNameDream.MuteAudio = true;
 
-        // Both negations cancel, so the volume passed is SoundsVolume times 1.5.
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 
         inputName.GetComponent<InputFieldValidationUI>().EnableWarning(false);
         inputNameDream.GetComponent<InputFieldValidationUI>().EnableWarning(false);
@@ -305,7 +304,7 @@ public class WindowCreateDream : MonoBehaviour
     /// </summary>
     public void LoadPhoto()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 
         Singleton<AndroidCamera>.Instance.OnImagePicked += OnImagePickedAndroid;
         Singleton<AndroidCamera>.Instance.GetImageFromGallery();

@@ -45,7 +45,7 @@ public class WindowFeedback : MonoBehaviour
 
     public void Send()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 
         if (string.IsNullOrEmpty(inputFieldEmail.text))
         {
@@ -72,7 +72,7 @@ public class WindowFeedback : MonoBehaviour
 
     public void Hide()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         inputFieldMessage.GetComponent<AutoSubmitInputField>().OnUpdate -= OnUpdateMessageField;
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, null, "WindowFeedback", false, false);
     }

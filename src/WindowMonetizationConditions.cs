@@ -5,7 +5,7 @@ public class WindowMonetizationConditions : MonoBehaviour
 {
     public void Close()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, null, "WindowMonetizationConditions", true, false);
     }
 
@@ -20,7 +20,7 @@ public class WindowMonetizationConditions : MonoBehaviour
             return;
         }
 
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 
         PurchasingManager.I.OnPurchased += OnPurchasedUnlock;
         PurchasingManager.I.BuyProduct(PurchasingManager.inappDreamsId);

@@ -16,7 +16,7 @@ public class WindowPrivacyPolicy : MonoBehaviour
 
     public void Close()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, null, "WindowPrivacyPolicy", true, false);
     }
 }

@@ -11,7 +11,7 @@ public class WindowStartFill : MonoBehaviour
 
     public void Next()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, OnFinishCloseWindow, "WindowStartFill", false, false);
     }
 

@@ -37,7 +37,7 @@ public class WindowVkPost : MonoBehaviour
 
     public void Send()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
 
         if (string.IsNullOrEmpty(inputFieldMessage.text))
         {
@@ -51,7 +51,7 @@ public class WindowVkPost : MonoBehaviour
 
     public void Hide()
     {
-        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, -AudioManager.I.SoundsVolume * -1.5f);
+        AudioManager.I.PlayAudio("buttonclick", AudioManager.TypeAudioSource.Sfx, false, false, AudioManager.I.SoundsVolume * 1.5f);
         inputFieldMessage.GetComponent<AutoSubmitInputField>().OnUpdate -= OnUpdateMessageField;
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, null, "WindowVkPost", false, false);
     }
