@@ -47,7 +47,7 @@ namespace Host
         {
             Engine.Reset();
             Scenes.Register();
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene(TransitionManager.idSceneLoader);
             Run(1f);
         }
 
@@ -144,7 +144,7 @@ namespace Host
             if (shown.Count > 0) lines.Add("shown: " + string.Join(", ", shown));
             var warnings = Engine.AllObjects.Where(g => g.activeInHierarchy && g.name.EndsWith("Warning")).Select(g => g.name).ToList();
             if (warnings.Count > 0) lines.Add("warnings: " + string.Join(", ", warnings));
-            if (SceneManager.GetActiveScene().buildIndex == 3)
+            if (SceneManager.GetActiveScene().buildIndex == TransitionManager.idSceneShip)
             {
                 lines.Add("crew: " + string.Join("; ", Overseer.I.Humans.Select(f => f.name + (f.SpriteRenderer.enabled ? " [" + string.Join(", ", f.Humans.Select(h => h.Name)) + "]" : " (empty)") + (f.IsPulsate ? " *pulsing*" : ""))));
                 lines.Add($"tanks: fuel {UserData.I.CountFuel:0.#} %, O2 {UserData.I.CountO2:0.#} %; screen {(ShipScreenInit.I.ScreenIsUnlock ? "unlocked" : "locked")}");
