@@ -189,9 +189,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	IEnumerator RequestUploadWallImage (string url)
 	{
 		WWWForm form = new WWWForm ();
-		Texture2D shot = CaptureScreen ();
-		form.AddBinaryData ("photo", shot.EncodeToPNG (), "screenShot.png", "image/png");
-		Destroy (shot);
+		form.AddBinaryData ("photo", CaptureScreenPng (), "screenShot.png", "image/png");
 		
 		string response = string.Empty;
 		
@@ -261,9 +259,7 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	private void LoginHandleResult(ILoginResult result)
 	{
 		sharingShadow.gameObject.SetActive (true);
-		Texture2D shot = CaptureScreen ();
-		var png = shot.EncodeToPNG();
-		Destroy (shot);
+		var png = CaptureScreenPng ();
 		
 		// This callback is set on the process-wide ServicePointManager, so it applies to every
 		// later request made through it, not just this upload.
@@ -327,8 +323,18 @@ public class EndTripScreenController : LocalSingletonBehaviour<EndTripScreenCont
 	}
 
 	/// <summary>
-	/// Objects in objectsNotShare are hidden only for this render and shown again before returning;
-	/// the caller destroys the texture it gets once encoded.
+	/// The screen as PNG bytes; the captured texture is destroyed once encoded.
+	/// </summary>
+	byte[] CaptureScreenPng ()
+	{
+		Texture2D shot = CaptureScreen ();
+		byte[] png = shot.EncodeToPNG ();
+		Destroy (shot);
+		return png;
+	}
+
+	/// <summary>
+	/// Objects in objectsNotShare are hidden only for this render and shown again before returning.
 	/// </summary>
 	Texture2D CaptureScreen ()
 	{
