@@ -92,7 +92,7 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 		}
 	}
 
-	public void UpdatePower()
+	public void UpdatePower(FirePower previous = FirePower.Null)
 	{
 		var minTank = GlobalSingletonBehaviour<UserData>.I.MinimumTankValue;
 
@@ -100,19 +100,19 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 		// values above 100, gives VeryLow.
 		if (minTank <= 100f && minTank >= 75f)
 		{
-			SetPower(FirePower.High, FirePower.Null);
+			SetPower(FirePower.High, previous);
 		}
 		else if (minTank < 75f && minTank >= 50f)
 		{
-			SetPower(FirePower.Middle, FirePower.Null);
+			SetPower(FirePower.Middle, previous);
 		}
 		else if (minTank < 50f && minTank >= 15f)
 		{
-			SetPower(FirePower.Low, FirePower.Null);
+			SetPower(FirePower.Low, previous);
 		}
 		else
 		{
-			SetPower(FirePower.VeryLow, FirePower.Null);
+			SetPower(FirePower.VeryLow, previous);
 		}
 	}
 
@@ -148,16 +148,9 @@ public class FireShipController : LocalSingletonBehaviour<FireShipController>
 		}
 
 		GlobalSingletonBehaviour<UserData>.I.ExtreSoundTime = 0f;
-		// Passing Extra as the previous power makes the drop to High gradual instead of a jump; a
-		// lowest tank under 75 goes to its own band.
-		if (GlobalSingletonBehaviour<UserData>.I.MinimumTankValue >= 75f)
-		{
-			SetPower(FirePower.High, FirePower.Extra);
-		}
-		else
-		{
-			UpdatePower();
-		}
+		// The lowest tank picks the band; passing Extra as the previous power makes a drop to High
+		// gradual instead of a jump.
+		UpdatePower(FirePower.Extra);
 		GlobalSingletonBehaviour<AudioManager>.I.StopAudio("afterburner", 1.5f);
 	}
 
